@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class DungeonMap : MonoBehaviour {
+	
+	public DungeonNode[] dungeonList;
+	public bool isLock;
+}

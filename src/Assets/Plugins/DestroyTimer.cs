@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DestroyTimer : MonoBehaviour
+{
+    public float Seconds;
+
+    void Start()
+    {
+        Destroy(gameObject, Seconds);
+    } 
+}
