@@ -3,6 +3,12 @@ using System;
 [Serializable]
 public class OpponentData
 {
+	public enum OpponentType
+	{
+		Monster,
+		Boss
+	}
+
 	public OpponentType oppType;
 	
 	public int tier;

@@ -1,0 +1,192 @@
+using System.Linq;
+using Facebook.Unity;
+using GameSparks.StandIn;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Jobs S1–S8: the splash, the title screen, the server and the logins.
+public class StartTests : GameTest
+{
+	[Fact]
+	public void SplashFadesEachImageInAndOutThenLoadsTheTitle()
+	{
+		SplashScreens splash = Build<SplashScreens>();
+		var container = (GameObject)Get(splash, "splashScreenContainer");
+		Image first = new GameObject("Logo1", typeof(Image)).GetComponent<Image>();
+		new GameObject("Logo2", typeof(Image)).transform.SetParent(container.transform, false);
+		first.transform.SetParent(container.transform, false);
+		first.transform.SetAsFirstSibling();
+
+		Host.RunSeconds(1.55f);
+		Assert.True(first.gameObject.activeSelf);
+		Assert.Equal(1f, first.color.a, 2);
+		Host.RunSeconds(1.5f);
+		Assert.False(first.gameObject.activeSelf);
+		Assert.Equal("", Scene);
+		Host.RunSeconds(3.1f);
+		Assert.Equal("TitleScene", Scene);
+	}
+
+	[Fact]
+	public void TitleShowsTheNewDevicePanelSendsAnalyticsAndQuitsOnEscape()
+	{
+		TitleScene title = OpenTitle();
+
+		Assert.True(LoginUI.LoginPanelNew.activeInHierarchy);
+		Assert.False(LoginUI.LoginPanel.activeInHierarchy);
+		Assert.Contains(GooglePlayServiceController.Instance.googleAnalytics.hits, h => h.screenName == "TitleScreen");
+		Assert.Equal(title.canvas.sizeDelta.y / 1366, title.startButton.localScale.x, 3);
+		Assert.False(title.loadingPage.activeSelf);
+
+		Host.PressKey(KeyCode.Escape);
+		Host.RunFrames(1);
+		Assert.True(Application.quitRequested);
+	}
+
+	[Fact]
+	public void OldOfflineSaveIsUploadedWhenGoingOnline()
+	{
+		PlayerPrefs.SetString(PlayerPrefsManager.KEY_VERSION, "0.8.5");
+		PlayerPrefs.SetInt(PlayerPrefsManager.KEY_GOLD, 1234);
+		PlayerPrefs.SetString(PlayerPrefsManager.KEY_PLAYERNAME, "Ann");
+
+		OpenTitle();
+		Assert.Equal("Tappymon is now going online.", Dialog.messageText.text);
+		Answer();
+
+		Assert.Equal("Convert Successful", Dialog.messageText.text);
+		Player player = GameSparksServer.FindPlayerByDevice(GameSparksServer.DeviceId);
+		Assert.Equal("1234", player.Data[PlayerPrefsManager.KEY_GOLD]);
+		Assert.Equal("Ann", player.Data[PlayerPrefsManager.KEY_PLAYERNAME]);
+		Assert.Equal("mi00001,mi00002,mi00003", player.Data[PlayerPrefsManager.KEY_MONIDLIST]);
+		Assert.Equal(CurrentVersion.GetVersion(), PlayerPrefsManager.GetVersion());
+		Answer();
+		Assert.True(LoginUI.LoginPanel.activeInHierarchy);
+	}
+
+	[Fact]
+	public void NewGuestGetsTheStarterMonstersAndGoesToTheTutorial()
+	{
+		OpenTitle();
+		Host.Click(LoginUI.GuestLogin.gameObject);
+
+		Assert.Equal("New Player Login", Dialog.messageText.text);
+		Answer();
+		Host.RunFrames(1);
+
+		Assert.Equal("FirstTime", Scene);
+		Assert.Equal(0, TutorialManager.TutorialProgress);
+		Assert.Equal(GameConfig.instance.initialMonsterDataList.Select(m => m.typeId),
+			MonsterManager.Instance.GetMonsterList().Select(m => m.TypeId));
+		Assert.Equal(GameConfig.instance.initialGold, UserData.Instance.Gold);
+		Assert.NotNull(GameSparksServer.FindPlayerByDevice(GameSparksServer.DeviceId));
+	}
+
+	[Fact]
+	public void ReturningGuestGetsTheSavedGameBackAndGoesHome()
+	{
+		SavedGuest();
+		UserData.Instance.Gold = 4321;
+		PlayerPrefsManager.SaveModifiedData();
+		Restart();
+
+		OpenTitle();
+		Assert.True(LoginUI.LoginPanel.activeInHierarchy);
+		Host.Click(LoginUI.StartBtn.gameObject);
+		Host.RunFrames(1);
+		Assert.Equal("LoadingScene", Scene);
+		Build<LoadingScene>();
+		Host.RunSeconds(2.1f);
+
+		Assert.Equal("MainMonScene", Scene);
+		Assert.Equal(4321, UserData.Instance.Gold);
+		Assert.Equal(3, MonsterManager.Instance.GetMonsterList().Count);
+		Player player = GameSparksServer.FindPlayerByDevice(GameSparksServer.DeviceId);
+		Assert.Equal("True", player.Data[PlayerPrefsManager.KEY_IS_ACTIVE]);
+		Assert.True(player.Data.ContainsKey(PlayerPrefsManager.KEY_LAST_LOGIN));
+	}
+
+	[Fact]
+	public void FacebookLoginOfANewAccountStartsTheTutorial()
+	{
+		FacebookStandIn.Account = new FacebookAccount { Id = "fb-ann", Name = "Ann", Email = "ann@example.com" };
+		OpenTitle();
+		Host.Click(LoginUI.FBLogin.gameObject);
+
+		Assert.Equal("New Player Login", Dialog.messageText.text);
+		Answer();
+		Host.RunFrames(1);
+		Assert.Equal("FirstTime", Scene);
+		Assert.True(GameSparksManager.Instance.IsFBLoggedIn());
+		Assert.NotNull(GameSparksServer.FindPlayerByFacebookId("fb-ann"));
+	}
+
+	[Fact]
+	public void FacebookLoginOfAnAccountWithDataGoesHomeAndWarnsOfAnotherAccount()
+	{
+		FacebookStandIn.Account = new FacebookAccount { Id = "fb-ann", Name = "Ann", Email = "ann@example.com" };
+		OpenTitle();
+		Host.Click(LoginUI.FBLogin.gameObject);
+		Answer();
+		GameSparksManager.Instance.LinkAccount();
+		Host.RunFrames(1);
+		PlayerPrefsManager.SetFacebookId("fb-bob");
+		Restart();
+
+		OpenTitle();
+		Host.Click(LoginUI.StartBtn.gameObject);
+		Assert.Contains("A different Facebook account is detected", Dialog.messageText.text);
+		Answer();
+		Host.RunFrames(1);
+		Assert.Equal("LoadingScene", Scene);
+		Assert.Equal("fb-ann", PlayerPrefsManager.GetFacebookId());
+		Assert.Equal(3, MonsterManager.Instance.GetMonsterList().Count);
+	}
+
+	[Fact]
+	public void CancelledFacebookLoginStaysOnTheTitle()
+	{
+		OpenTitle();
+		Host.Click(LoginUI.FBLogin.gameObject);
+		Host.RunFrames(1);
+
+		Assert.Null(Dialog);
+		Assert.False(GameSparksManager.Instance.IsFBLoggedIn());
+		Assert.Equal("", Scene);
+	}
+
+	[Fact]
+	public void OldStartButtonGoesToTheTutorialOrHome()
+	{
+		TitleScene title = OpenTitle();
+		TutorialManager.TutorialProgress = 3;
+		title.ButtonClick_Start();
+		Host.RunFrames(1);
+		Assert.Equal("FirstTime", Scene);
+
+		title = OpenTitle();
+		TutorialManager.TutorialProgress = -1;
+		title.ButtonClick_Start();
+		Host.RunSeconds(0.5f);
+		Assert.Equal("FirstTime", Scene);
+		Host.RunSeconds(0.3f);
+		Assert.Equal("MainMonScene", Scene);
+	}
+
+	[Fact]
+	public void ResumingReloadsTheServerTime()
+	{
+		SavedGuest();
+		Restart();
+		OpenTitle();
+		Host.Click(LoginUI.StartBtn.gameObject);
+		Build<ReloadData>();
+		GameSparksServer.Clock = () => System.DateTime.UtcNow.AddHours(5);
+
+		Host.PauseApplication(false);
+
+		Assert.True(ServerTimeCache.HasInited);
+		Assert.InRange((ServerTimeCache.UtcNow - System.DateTime.UtcNow).TotalHours, 4.99, 5.01);
+	}
+}
