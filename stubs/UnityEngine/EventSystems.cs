@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.EventSystems: the pointer and drag handler interfaces and their event
-// data. Host's pointer calls (the engine's part) raise them; there is no raycasting.
+// data. Host's pointer calls (the engine's part) raise them; RaycastAll finds the UI graphics under a point.
 using System.Collections.Generic;
 using System.Linq;
 

@@ -7,7 +7,7 @@ using System.Globalization;
 /// Compared by value; a null version is lower than any other.
 /// </summary>
 [Serializable]
-public class GameVersion : IComparable<GameVersion>
+public class GameVersion
 {
 	public int major;
 	public int minor;
@@ -51,34 +51,25 @@ public class GameVersion : IComparable<GameVersion>
 		return value;
 	}
 
-	public int CompareTo(GameVersion other)
-	{
-		if (ReferenceEquals(other, null))
-		{
-			return 1;
-		}
-		if (major != other.major)
-		{
-			return major.CompareTo(other.major);
-		}
-		if (minor != other.minor)
-		{
-			return minor.CompareTo(other.minor);
-		}
-		return patch.CompareTo(other.patch);
-	}
-
 	private static int Compare(GameVersion a, GameVersion b)
 	{
 		if (ReferenceEquals(a, b))
 		{
 			return 0;
 		}
-		if (ReferenceEquals(a, null))
+		if (ReferenceEquals(a, null) || ReferenceEquals(b, null))
 		{
-			return -1;
+			return ReferenceEquals(a, null) ? -1 : 1;
 		}
-		return a.CompareTo(b);
+		if (a.major != b.major)
+		{
+			return a.major.CompareTo(b.major);
+		}
+		if (a.minor != b.minor)
+		{
+			return a.minor.CompareTo(b.minor);
+		}
+		return a.patch.CompareTo(b.patch);
 	}
 
 	public static bool operator <(GameVersion a, GameVersion b)
@@ -91,16 +82,6 @@ public class GameVersion : IComparable<GameVersion>
 		return Compare(a, b) > 0;
 	}
 
-	public static bool operator <=(GameVersion a, GameVersion b)
-	{
-		return Compare(a, b) <= 0;
-	}
-
-	public static bool operator >=(GameVersion a, GameVersion b)
-	{
-		return Compare(a, b) >= 0;
-	}
-
 	public static bool operator ==(GameVersion a, GameVersion b)
 	{
 		return Compare(a, b) == 0;
@@ -111,14 +92,9 @@ public class GameVersion : IComparable<GameVersion>
 		return Compare(a, b) != 0;
 	}
 
-	public bool Equals(GameVersion other)
-	{
-		return Compare(this, other) == 0;
-	}
-
 	public override bool Equals(object obj)
 	{
-		return Equals(obj as GameVersion);
+		return Compare(this, obj as GameVersion) == 0;
 	}
 
 	public override int GetHashCode()
