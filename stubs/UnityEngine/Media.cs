@@ -73,18 +73,12 @@ namespace UnityEngine
 		public void SetBool(string name, bool value) { parameters[name] = value; }
 
 		public void SetInteger(string name, int value) { parameters[name] = value; }
-
-		public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && v is bool && (bool)v; }
-
-		public int GetInteger(string name) { object v; return parameters.TryGetValue(name, out v) && v is int ? (int)v : 0; }
 	}
 
 	// There is no network here: every request is done at once with the error "no network".
 	public class WWW : CustomYieldInstruction
 	{
 		public WWW(string url) { }
-
-		public bool isDone { get { return true; } }
 
 		public string error { get { return "no network"; } }
 

@@ -18,8 +18,6 @@ namespace UnityEngine
 	public class CanvasGroup : Behaviour
 	{
 		public float alpha = 1f;
-		public bool interactable = true;
-		public bool blocksRaycasts = true;
 	}
 }
 
@@ -157,35 +155,16 @@ namespace UnityEngine.UI
 		}
 
 		public bool AnyTogglesOn() { return toggles.Exists(t => t.isOn); }
-
-		public void SetAllTogglesOff()
-		{
-			bool allowed = allowSwitchOff;
-			allowSwitchOff = true;
-			foreach (Toggle t in toggles.ToArray()) t.isOn = false;
-			allowSwitchOff = allowed;
-		}
 	}
 
 	public class InputField : Selectable
 	{
-		[Serializable]
-		public class OnChangeEvent : UnityEvent<string> { }
-
 		[SerializeField] private string m_Text = "";
-		public OnChangeEvent onValueChanged = new OnChangeEvent();
 
-		// Setting a different text fires onValueChanged.
 		public string text
 		{
 			get { return m_Text; }
-			set
-			{
-				value = value ?? "";
-				if (m_Text == value) return;
-				m_Text = value;
-				onValueChanged.Invoke(m_Text);
-			}
+			set { m_Text = value ?? ""; }
 		}
 	}
 
