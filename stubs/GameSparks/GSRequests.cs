@@ -125,14 +125,20 @@ namespace GameSparks.Api.Responses
         public bool? NewPlayer => BaseData.data.GetValueOrDefault("newPlayer") as bool?;
     }
 
+    /// <summary>A player as the team and friends lists give it.</summary>
+    public abstract class GSPlayer : GSData
+    {
+        internal GSPlayer(GSData player) : base(player.data) { }
+        public string Id => GetString("id");
+        public string DisplayName => GetString("displayName");
+        public GSData ExternalIds => GetGSData("externalIds");
+    }
+
     public class GetTeamResponse : GSTypedResponse
     {
-        public class _Player : GSData
+        public class _Player : GSPlayer
         {
-            internal _Player(GSData player) : base(player.data) { }
-            public string Id => GetString("id");
-            public string DisplayName => GetString("displayName");
-            public GSData ExternalIds => GetGSData("externalIds");
+            internal _Player(GSData player) : base(player) { }
         }
         public GSEnumerable<_Player> Members =>
             new GSEnumerable<_Player>((BaseData.GetGSDataList("members") ?? new List<GSData>()).Select(d => new _Player(d)));
@@ -140,12 +146,9 @@ namespace GameSparks.Api.Responses
 
     public class ListGameFriendsResponse : GSTypedResponse
     {
-        public class _Player : GSData
+        public class _Player : GSPlayer
         {
-            internal _Player(GSData player) : base(player.data) { }
-            public string Id => GetString("id");
-            public string DisplayName => GetString("displayName");
-            public GSData ExternalIds => GetGSData("externalIds");
+            internal _Player(GSData player) : base(player) { }
         }
         public GSEnumerable<_Player> Friends =>
             new GSEnumerable<_Player>((BaseData.GetGSDataList("friends") ?? new List<GSData>()).Select(d => new _Player(d)));

@@ -42,7 +42,6 @@ namespace UnityEngine.UI
 	{
 		public Sprite sprite;
 		public float fillAmount = 1f;
-		public bool preserveAspect;
 
 		// The sprite's size in pixels becomes the size of the image.
 		public void SetNativeSize()
