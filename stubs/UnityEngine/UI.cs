@@ -36,12 +36,14 @@ namespace UnityEngine.UI
 	public class Text : MaskableGraphic
 	{
 		public string text = "";
+		public int fontSize = 14;
 	}
 
 	public class Image : MaskableGraphic
 	{
 		public Sprite sprite;
 		public float fillAmount = 1f;
+		public bool preserveAspect;
 
 		// The sprite's size in pixels becomes the size of the image.
 		public void SetNativeSize()

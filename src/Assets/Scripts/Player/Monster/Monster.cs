@@ -57,6 +57,7 @@ public class Monster
     {
         level = Level + 1;
         this.monsterType = monsterType;
+        this.typeId = monsterType.typeId;
         this.exp = 0;
         this.maxExp = LevelManager.GetMonsterMaxExp(level);
         this.hunger = monsterType.hunger;

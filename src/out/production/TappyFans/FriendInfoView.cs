@@ -1,0 +1,29 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// A player's card in the friend lists and the mailbox: picture, names, level, food and gender.
+/// </summary>
+public class FriendInfoView : MonoBehaviour
+{
+	public Image displayPic;
+	public string CurrentplayerName;
+	public new Text name;
+	public Text fbName;
+	public Text userLevel;
+	public Text userFoodCount;
+	public Text indexNumber;
+	public string GsID;
+
+	public Image genderIcon;
+	public Sprite femaleSprite;
+	public Sprite maleSprite;
+
+	/// <summary>
+	/// Shows the gender icon: 0 female, 1 male.
+	/// </summary>
+	public void SetGenderIcon(int gender)
+	{
+		genderIcon.sprite = gender == 1 ? maleSprite : femaleSprite;
+	}
+}
