@@ -377,7 +377,7 @@ namespace GameSparks.StandIn
         }
 
         // A friend's card: every key present, values strings or null; CurrentMon is the record of
-        // the first id in ActiveMonIds.
+        // the first id in ActiveMonIds; a player who never chose a gender has "2" (undefined).
         static Dictionary<string, object> FriendRow(string id)
         {
             Player p = FindPlayer(id);
@@ -385,7 +385,7 @@ namespace GameSparks.StandIn
             string firstMon = (Get("ActiveMonIds") ?? "").Split(',').FirstOrDefault(m => m != "");
             return new Dictionary<string, object>
             {
-                ["_id"] = id, ["PlayerName"] = Get("PlayerName"), ["UserGender"] = Get("UserGender"),
+                ["_id"] = id, ["PlayerName"] = Get("PlayerName"), ["UserGender"] = Get("UserGender") ?? (p == null ? null : "2"),
                 ["UserLevel"] = Get("UserLevel"), ["AvatarId"] = Get("AvatarId"), ["UserFood"] = Get("UserFood"),
                 ["CurrentMon"] = Get(firstMon),
             };

@@ -20,10 +20,11 @@ public class FriendInfoView : MonoBehaviour
 	public Sprite maleSprite;
 
 	/// <summary>
-	/// Shows the gender icon: 0 female, 1 male.
+	/// Shows the gender icon: 0 female, 1 male; none for 2 (undefined).
 	/// </summary>
 	public void SetGenderIcon(int gender)
 	{
+		genderIcon.enabled = gender == 0 || gender == 1;
 		genderIcon.sprite = gender == 1 ? maleSprite : femaleSprite;
 	}
 }
