@@ -39,8 +39,11 @@ public class ScrollRectManager : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The copies shown, in a list of the caller's own (callers clear theirs before the next ShowList).
+	/// </summary>
 	public List<GameObject> GetItemList()
 	{
-		return itemList;
+		return new List<GameObject>(itemList);
 	}
 }
