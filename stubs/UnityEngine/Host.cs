@@ -250,14 +250,16 @@ namespace UnityEngine
 			}
 			if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
 			List<GameObject> subtree = go.Subtree();
+			// The scripts hear OnDisable and OnDestroy while the other components of their objects still exist.
+			foreach (GameObject g in subtree) foreach (Component c in g.components.ToList()) Notify(c);
 			foreach (GameObject g in subtree)
 			{
-				foreach (Component c in g.components.ToList()) DestroyComponent(c);
+				foreach (Component c in g.components.ToList()) DestroyComponent(c, false);
 				g.destroyed = true;
 			}
 		}
 
-		private static void DestroyComponent(Component c)
+		private static void Notify(Component c)
 		{
 			var b = c as MonoBehaviour;
 			if (b != null && b.awoken && !c.destroyed)
@@ -265,6 +267,11 @@ namespace UnityEngine
 				if (b.enabled && b.gameObject.activeInHierarchy) Call(b, "OnDisable");
 				Call(b, "OnDestroy");
 			}
+		}
+
+		private static void DestroyComponent(Component c, bool notify = true)
+		{
+			if (notify) Notify(c);
 			c.destroyed = true;
 			if (!(c is Transform)) c.gameObject.components.Remove(c);
 			coroutines.RemoveAll(co => co.owner == c);

@@ -9,6 +9,7 @@ public class IAPStoreDialog : GenericDialog
 
 	public void Close()
 	{
+		Show(false);
 		ButtonClick_Close();
 	}
 }
