@@ -57,6 +57,7 @@ namespace UnityEngine
 			if (!keepPlayerPrefs) PlayerPrefs.DeleteAll();
 			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 			Application.quitRequested = false;
+			Application.openedUrls.Clear();
 			SceneManager.activeScene = new Scene(sceneName);
 		}
 
