@@ -451,7 +451,7 @@ public class TutorialMainScene : MonoBehaviour
         goTutorialReward.SetActive(true);
     }
 
-    void CompleteTutorial()
+    public void CompleteTutorial()
     {
         HideAll();
         UserData.Instance.Diamond += 5;
