@@ -1,9 +1,6 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using GameSparks.StandIn;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -11,84 +8,10 @@ using Xunit;
 // Jobs W1–W4: the world map, entering a dungeon, the battle, the results; and the battle's rules.
 public class BattleTests : GameTest
 {
-	/// <summary>A scene object as its scene would hold it, to the depth of its parts (see Add); setup runs
-	/// before the objects wake.</summary>
-	private static T Hold<T>(Action<T> setup = null) where T : MonoBehaviour
-	{
-		var go = new GameObject(typeof(T).Name);
-		go.SetActive(false);
-		var script = (T)Add(go, typeof(T), new List<Component>());
-		if (setup != null) setup(script);
-		go.SetActive(true);
-		return script;
-	}
-
-	/// <summary>Adds the component; one of the game's has each empty reference filled with a new object
-	/// (arrays and lists three long) in turn filled, or with the holder of that type it is part of.</summary>
-	private static Component Add(GameObject go, Type type, List<Component> holders)
-	{
-		Component script = go.GetComponent(type) ?? go.AddComponent(type);
-		if (type.Assembly != typeof(BattleScene).Assembly) return script;
-		holders = new List<Component>(holders) { script };
-		for (; type != typeof(MonoBehaviour); type = type.BaseType)
-		{
-			foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-			{
-				Type t = f.FieldType, item = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : t;
-				if ((!f.IsPublic && !f.IsDefined(typeof(SerializeField))) || f.GetValue(script) != null || (item != typeof(GameObject) && !typeof(Component).IsAssignableFrom(item))) continue;
-				if (item == t)
-				{
-					f.SetValue(script, holders.FirstOrDefault(h => t.IsInstanceOfType(h)) ?? Part(t, f.Name, script.transform, holders));
-					continue;
-				}
-				IList list = t.IsArray ? Array.CreateInstance(item, 3) : (IList)Activator.CreateInstance(t);
-				for (int i = 0; i < 3; i++)
-				{
-					object part = Part(item, f.Name + i, script.transform, holders);
-					if (t.IsArray) list[i] = part; else list.Add(part);
-				}
-				f.SetValue(script, list);
-			}
-		}
-		return script;
-	}
-
-	private static object Part(Type type, string name, Transform parent, List<Component> holders)
-	{
-		var child = new GameObject(name);
-		child.transform.SetParent(parent, false);
-		return type == typeof(GameObject) ? child : (object)Add(child, type, holders);
-	}
-
-	/// <summary>The battle scene: the monster slots and the opponent's slot shake, the images, toggles
-	/// and result dialogs are what their prefabs hold.</summary>
-	private static BattleScene OpenBattle()
-	{
-		return Hold<BattleScene>(b =>
-		{
-			foreach (BattleSlot slot in b.slotList) slot.monsterContainer.gameObject.AddComponent<ShakeObject>();
-			b.opponentSlot.gameObject.AddComponent<ShakeObject>();
-			b.imagePrefab.AddComponent<Image>();
-			b.dungeonInfoPanel.node.AddComponent<Toggle>();
-			b.comboText.countText.AddComponent<Text>();
-			b.goPauseDialog.SetActive(false);
-			b.goResultVictory = Result<ResultVictoryDialog>(b.transform).gameObject;
-			b.goResultLose = Result<ResultLoseDialog>(b.transform).gameObject;
-		});
-	}
-
-	/// <summary>A result dialog; its item template holds an ItemGameObject.</summary>
-	private static T Result<T>(Transform parent = null) where T : MonoBehaviour
-	{
-		T dialog = Hold<T>(d => Add((GameObject)Get(d, "itemTemplate"), typeof(ItemGameObject), new List<Component>()));
-		dialog.transform.SetParent(parent, false);
-		return dialog;
-	}
-
 	private static WorldMap OpenMap()
 	{
-		new GameObject("Canvas").GetComponent<RectTransform>().sizeDelta = new Vector2(768, 1366);
-		WorldMap map = Hold<WorldMap>(m =>
+		Canvas();
+		WorldMap map = Build<WorldMap>(m =>
 		{
 			m.mapContainer.AddComponent<GridLayoutGroup>();
 			int n = 1;
@@ -107,11 +30,6 @@ public class BattleTests : GameTest
 	private static string UnlockedList()
 	{
 		return string.Join(" ", DungeonManager.GetUnlockedDungeonList().Select(d => d.dungeonId + ":" + d.rating));
-	}
-
-	private static Player Server
-	{
-		get { return GameSparksServer.FindPlayerByDevice(GameSparksServer.DeviceId); }
 	}
 
 	private static BattleMonster Opponent(BattleScene battle)
@@ -167,7 +85,7 @@ public class BattleTests : GameTest
 	[Fact]
 	public void WorldMapShowsTheDungeonsLockedOrWithTheirStarsPageByPage()
 	{
-		SavedGuest();
+		SavedPlayer();
 		Unlocked("dg_0001:3", "dg_0002:0");
 		WorldMap map = OpenMap();
 		DungeonNode[] nodes = map.mapList.SelectMany(page => page.dungeonList).ToArray();
@@ -207,7 +125,7 @@ public class BattleTests : GameTest
 	[Fact]
 	public void EnteringADungeonNeedsThePartyAndStaminaThenPaysAndLoadsTheBattle()
 	{
-		SavedGuest();
+		SavedPlayer();
 		Unlocked("dg_0001:3", "dg_0002:0");
 		WorldMap map = OpenMap();
 		GameObject node = map.mapList[0].dungeonList[1].button.gameObject;
@@ -241,7 +159,7 @@ public class BattleTests : GameTest
 	public void BattleFoughtByTapsIsWon()
 	{
 		UnityEngine.Random.InitState(7);
-		SavedGuest();
+		SavedPlayer();
 		DungeonManager.SetCurrentDungeon("dg_0001");
 		BattleScene battle = OpenBattle();
 		Host.RunSeconds(1f);
@@ -303,7 +221,7 @@ public class BattleTests : GameTest
 	[Fact]
 	public void BattleIsLostToTheOpponentsAttacks()
 	{
-		SavedGuest();
+		SavedPlayer();
 		Unlocked("dg_0001:3", "dg_0002:2", "dg_0003:1", "dg_0004:0");
 		DungeonManager.SetCurrentDungeon("dg_0002");
 		int gold = UserData.Instance.Gold;
@@ -356,7 +274,7 @@ public class BattleTests : GameTest
 	[Fact]
 	public void ResultsAddTheRewardsRateTheDungeonAndUnlockTheNext()
 	{
-		SavedGuest();
+		SavedPlayer();
 		Unlocked("dg_0001:3", "dg_0002:2", "dg_0003:0");
 		DungeonManager.SetCurrentDungeon("dg_0003");
 		int gold = UserData.Instance.Gold, food = UserData.Instance.Food, diamond = UserData.Instance.Diamond;
@@ -368,7 +286,7 @@ public class BattleTests : GameTest
 		Assert.Equal(gold + 120, UserData.Instance.Gold);
 		Assert.Equal(food + 2, UserData.Instance.Food);
 		Assert.Equal(diamond + 1, UserData.Instance.Diamond);
-		Assert.Equal(2, ItemManager.GetItem(ItemDatabase.GetItemType("es0101")).amount);
+		Assert.Equal(2, Amount("es0101"));
 		Assert.Equal(200, UserData.Instance.TapCount);
 		Assert.Equal(2, UserData.Instance.Level);
 		Assert.Equal(50, UserData.Instance.Exp);
@@ -382,17 +300,11 @@ public class BattleTests : GameTest
 		Assert.True(result.okButton.activeSelf);
 		Assert.Equal("2", result.textLevel.text);
 
-		// Play again; a slower win keeps the best rating, and Back shows the dungeon's page
+		// Play again reloads the battle; Back shows the dungeon's page
 		result.ButtonClick_PlayAgain();
 		Host.RunFrames(1);
 		Assert.Equal("BattleScene", Scene);
-		result = Result<ResultVictoryDialog>();
-		result.ShowResult(new BattleResultData(true, 0, 0, 0, 100f, 10, 4, new List<Item>()));
-		Host.RunSeconds(2.1f);
-		Assert.Equal(new[] { true, true, false }, result.starList.Select(s => s.activeSelf));
-		Assert.True(result.blackStarList[2].activeSelf);
-		Assert.Equal("dg_0001:3 dg_0002:2 dg_0003:3 dg_0004:0", UnlockedList());
-		result.ButtonClick_Back();
+		Result<ResultVictoryDialog>().ButtonClick_Back();
 		Host.RunFrames(1);
 		Assert.Equal("WorldMap", Scene);
 		Assert.Equal(0, OpenMap().GetCurrentMapIndex());

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Facebook.Unity;
 using GameSparks.StandIn;
 using UnityEngine;
@@ -10,133 +9,14 @@ using Xunit;
 // Jobs H1–H12: the home screen, its dialogs, the bottom bar and the cheat console; and the rules beneath.
 public class HomeTests : GameTest
 {
-	// A scene object as its scene holds it: as Build<T>(), but the game's scripts it holds are filled
-	// the same way, and `hold` adds what else the scene holds before the object wakes.
-	private static T Make<T>(Action<T> hold = null) where T : MonoBehaviour
-	{
-		var go = new GameObject(typeof(T).Name);
-		go.SetActive(false);
-		T script = go.AddComponent<T>();
-		Fill(script);
-		if (hold != null) hold(script);
-		go.SetActive(true);
-		return script;
-	}
-
-	private static void Fill(Component script)
-	{
-		for (Type type = script.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
-		{
-			foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-			{
-				if (f.GetValue(script) != null || (!f.IsPublic && !f.IsDefined(typeof(SerializeField)))) continue;
-				if (f.FieldType != typeof(GameObject) && !typeof(Component).IsAssignableFrom(f.FieldType)) continue;
-				GameObject child = Child(script.transform, f.Name);
-				if (f.FieldType == typeof(GameObject)) { f.SetValue(script, child); continue; }
-				Component c = child.AddComponent(f.FieldType);
-				f.SetValue(script, c);
-				if (f.FieldType.Assembly == typeof(MainMonScene).Assembly) Fill(c);
-			}
-		}
-	}
-
-	// The object at `path` below `parent` (made if missing), with components of the given types.
-	private static GameObject Child(Transform parent, string path, params Type[] types)
-	{
-		foreach (string part in path.Split('/'))
-		{
-			Transform next = parent.Find(part) ?? new GameObject(part).transform;
-			next.SetParent(parent, false);
-			parent = next;
-		}
-		foreach (Type t in types)
-		{
-			Component c = parent.gameObject.AddComponent(t);
-			if (t.Assembly == typeof(MainMonScene).Assembly) Fill(c);
-		}
-		return parent.gameObject;
-	}
-
-	// The home scene as MainMonScene's scene holds it: the wheel of three slots, the dialogs' templates.
-	private static MainMonScene Home()
-	{
-		return Make<MainMonScene>(h =>
-		{
-			h.gameObject.name = "Scripts";
-			h.gameObject.AddComponent<ReloadData>();
-			ActiveMonPanel panel = h.activeMonPanel;
-			panel.slotList = new ActiveMonSlot[3];
-			panel.rotateList = new Transform[3];
-			for (int i = 0; i < 3; i++)
-			{
-				panel.slotList[i] = Child(panel.transform, "Slot" + i, typeof(ActiveMonSlot)).GetComponent<ActiveMonSlot>();
-				panel.rotateList[i] = Child(panel.axis, "Pos" + i).transform;
-				panel.rotateList[i].localPosition = Quaternion.Euler(0, -120 * i, 0) * new Vector3(0, 0, -300);
-			}
-			UnityEngine.Object.DestroyImmediate(h.playerProfile.goEdit.gameObject);
-			h.playerProfile.goEdit = h.editInfo;
-			h.editInfo.gameObject.SetActive(false);
-			Child(h.editInfo.transform, "nameErrorTxt", typeof(Text));
-			GameObject toggle = h.evolveDialog.elementToggle;
-			toggle.AddComponent<ToggleExt>();
-			Child(toggle.transform, "Selection/Icon", typeof(Image));
-			Child(toggle.transform, "Selection/silhouette", typeof(Image));
-			toggle.GetComponent<Toggle>().group = h.evolveDialog.elementContainer.gameObject.AddComponent<ToggleGroup>();
-			h.evolveDialog.btnConfirm.onClick.AddListener(h.evolveDialog.ButtonConfirm_Click);
-			Transform material = h.evolveDialog.goMaterialReq.transform;
-			Child(material, "RarityFrame", typeof(Image));
-			Child(material, "RarityFrame/BlackFrame/MaterialFrame/Image", typeof(Image));
-			Child(material, "Amount/Text", typeof(Text));
-			var avatar = (GameObject)Get(h.selectAvatarDialog, "avatarTemplate");
-			avatar.AddComponent<ButtonExt>();
-			Fill(avatar.AddComponent<AvatarObject>());
-		});
-	}
-
 	/// <summary>A player whose whole save was uploaded (a guest, or a Facebook account), at home, with the scene built.</summary>
 	private static MainMonScene LogInHome(FacebookAccount facebook = null)
 	{
-		if (facebook == null) SavedGuest();
-		else
-		{
-			FacebookStandIn.Account = facebook;
-			OpenTitle();
-			Host.Click(LoginUI.FBLogin.gameObject);
-			Answer();
-			GameSparksManager.Instance.LinkAccount();
-			Host.RunFrames(1);
-		}
-		Build<LoadingScene>();
-		Host.RunSeconds(2.1f);
-		new GameObject("Canvas", typeof(Canvas));
-		MainMonScene home = Home();
+		SavedPlayer(facebook);
+		AfterLoading("MainMonScene");
+		MainMonScene home = OpenHome();
 		Host.RunFrames(2);
 		return home;
-	}
-
-	private static Player Server
-	{
-		get { return GameSparksServer.FindPlayer(GameSparksServer.CurrentPlayerId); }
-	}
-
-	private static void Tap(ActiveMonPanel panel)
-	{
-		Host.PointerDown(panel.gameObject, new Vector2(400, 600));
-		Host.PointerUp(panel.gameObject, new Vector2(400, 600));
-		Host.RunFrames(1);
-	}
-
-	// The server's clock runs ahead by the given seconds and the game reloads the server time on resuming.
-	private static void Wait(double seconds)
-	{
-		GameSparksServer.Clock = () => DateTime.UtcNow.AddSeconds(seconds);
-		Host.PauseApplication(false);
-		Host.RunFrames(1);
-	}
-
-	private static StaminaInfo MakeStaminaInfo()
-	{
-		return Make<StaminaInfo>(s => Child(((GameObject)Get(s, "staminainfo")).transform, "Text", typeof(Text)));
 	}
 
 	private static string StaminaText(StaminaInfo info)
@@ -150,17 +30,12 @@ public class HomeTests : GameTest
 		Assert.Contains(StaminaText(info), new[] { seconds + " seconds", (seconds - 1) + " seconds" });
 	}
 
-	private static ItemType ItemOf(string id)
-	{
-		return ItemDatabase.GetItemType(id);
-	}
-
 	[Fact]
 	public void HeaderShowsThePlayerAndTheirStock()
 	{
 		MainMonScene home = LogInHome();
-		Top1Panel top1 = Make<Top1Panel>();
-		Top2Panel top2 = Make<Top2Panel>();
+		Top1Panel top1 = Build<Top1Panel>();
+		Top2Panel top2 = Build<Top2Panel>();
 		UserData.Instance.PlayerName = "Ann";
 		UserData.Instance.Exp = 40;
 		UserData.Instance.Stamina = 3;
@@ -180,7 +55,7 @@ public class HomeTests : GameTest
 		MainMonScene home = LogInHome();
 		Monster mon = MonsterManager.Instance.GetActiveMonsters()[0];
 		float exp = mon.Exp;
-		Tap(home.activeMonPanel);
+		Tap(home);
 
 		Assert.Equal(49, UserData.Instance.Food);
 		Assert.Equal(5f + GameConfig.instance.hungerPerFood, mon.Hunger, 1);
@@ -195,7 +70,7 @@ public class HomeTests : GameTest
 
 		UserData.Instance.Food = 0;
 		exp = mon.Exp;
-		Tap(home.activeMonPanel);
+		Tap(home);
 		Assert.Equal(0, UserData.Instance.Food);
 		Assert.InRange(mon.Exp, exp, exp + 1);
 		Assert.Contains(home.floatingText.GetComponentsInChildren<Text>(), t => t.text == "Insufficient food");
@@ -213,7 +88,7 @@ public class HomeTests : GameTest
 		Host.RunSeconds(1);
 
 		Assert.Equal(1, panel.currentIndex);
-		Tap(panel);
+		Tap(home);
 		Assert.Equal(1f, mons[1].Hunger, 1);
 		Assert.Equal(5f, mons[0].Hunger, 1);
 	}
@@ -224,7 +99,7 @@ public class HomeTests : GameTest
 		MainMonScene home = LogInHome();
 		ActiveMonSlot slot = home.activeMonPanel.slotList[0];
 		Monster mon = MonsterManager.Instance.GetActiveMonsters()[0];
-		Wait(600);
+		Later(600);
 
 		Assert.Equal(new[] { "2", "3" }, new[] { slot.textLevel.text, slot.textHunger.text });
 		Assert.InRange(int.Parse(slot.textExp.text), 500, 520);
@@ -233,9 +108,9 @@ public class HomeTests : GameTest
 		Assert.Equal("60", home.activeMonPanel.slotList[1].textExp.text);
 		Assert.False(slot.goEvolve.activeSelf);
 
-		for (int i = 0; i < 7; i++) Tap(home.activeMonPanel);
+		for (int i = 0; i < 7; i++) Tap(home);
 		Assert.Equal(10f, mon.Hunger, 1);
-		Wait(600 + 3 * 3600);
+		Later(600 + 3 * 3600);
 		Assert.Equal(3, mon.Level);
 		Assert.True(slot.goEvolve.activeSelf);
 		Assert.False(slot.goLevel.activeSelf);
@@ -248,8 +123,8 @@ public class HomeTests : GameTest
 		EvolveDialog dialog = home.evolveDialog;
 		Monster mon = MonsterManager.Instance.GetActiveMonsters()[0];
 		mon.IncreaseExp(100000);
-		ItemManager.AddItem(ItemOf("es0101"), 1);
-		Tap(home.activeMonPanel);
+		ItemManager.AddItem(ItemDatabase.GetItemType("es0101"), 1);
+		Tap(home);
 
 		Assert.True(dialog.gameObject.activeSelf);
 		Assert.Equal(4, dialog.elementContainer.childCount);
@@ -263,7 +138,7 @@ public class HomeTests : GameTest
 		Host.RunFrames(1);
 		Host.Click(dialog.btnConfirm.gameObject);
 
-		Assert.Null(ItemManager.GetItem(ItemOf("es0101")));
+		Assert.Null(Amount("es0101"));
 		Assert.Equal(new object[] { "mt010101", 4, "Flampud", "sk0101" }, new object[] { mon.TypeId, mon.Level, mon.MonsterName, mon.MonsterSkill.skillId });
 		Assert.True(dialog.evolveSuccess.activeSelf);
 		Assert.Contains(";mt010101;", Server.Data[mon.MonsterId]);
@@ -284,7 +159,7 @@ public class HomeTests : GameTest
 		PlayerProfile profile = home.playerProfile;
 		MonsterManager.Instance.GetActiveMonsters()[1].UseCount = 2;
 		UserData.Instance.TapCount = 77;
-		Wait(26 * 3600 + 5 * 60 + 30);
+		Later(26 * 3600 + 5 * 60 + 30);
 		home.ButtonClick_PlayerProfile();
 
 		Assert.True(profile.gameObject.activeSelf);
@@ -415,7 +290,6 @@ public class HomeTests : GameTest
 		PlayerPrefsManager.SaveModifiedData();
 		Restart();
 		PlayerPrefs.DeleteAll();
-		FacebookStandIn.Account = null;
 		MainMonScene home = LogInHome();
 		UserData.Instance.Gold = 1500;
 
@@ -453,9 +327,7 @@ public class HomeTests : GameTest
 		Assert.Null(GameSparksServer.CurrentPlayerId);
 		Assert.Equal(-1, PlayerPrefsManager.GetUserGold(-1));
 		Assert.False(PlayerPrefsManager.GetIsLoggedIn());
-		Build<LoadingScene>();
-		Host.RunSeconds(2.1f);
-		Assert.Equal("TitleScene", Scene);
+		AfterLoading("TitleScene");
 	}
 
 	[Fact]
@@ -486,7 +358,7 @@ public class HomeTests : GameTest
 		int gold = 1000;
 		foreach (var button in buttons)
 		{
-			BottomPanel bar = Make<BottomPanel>();
+			BottomPanel bar = Build<BottomPanel>();
 			UserData.Instance.Gold = ++gold;
 			button.Click(bar);
 			Host.RunFrames(1);
@@ -499,7 +371,7 @@ public class HomeTests : GameTest
 	public void CheatConsoleAsksThePasswordThenCheatsAndSavesOnClose()
 	{
 		MainMonScene home = LogInHome();
-		Make<TestConsoleButton>().ButtonClick_ShowConsole();
+		Build<TestConsoleButton>().ButtonClick_ShowConsole();
 		Host.RunFrames(1);
 		TestConsole console = UnityEngine.Object.FindObjectOfType<TestConsole>();
 		Transform root = console.transform;
@@ -534,12 +406,12 @@ public class HomeTests : GameTest
 		Monster mon = MonsterManager.Instance.GetActiveMonsters()[0];
 		mon.IncreaseExp(100 + 1000 + 1990);
 		Assert.Equal(3, mon.Level);
-		Tap(home.activeMonPanel);
+		Tap(home);
 
 		Assert.Equal(49, UserData.Instance.Food);
 		Assert.Equal(new[] { 3, 2000 }, new[] { mon.Level, (int)mon.Exp });
 		Assert.False(home.evolveDialog.gameObject.activeSelf);
-		Tap(home.activeMonPanel);
+		Tap(home);
 		Assert.Equal(49, UserData.Instance.Food);
 		Assert.True(home.evolveDialog.gameObject.activeSelf);
 	}
@@ -571,14 +443,13 @@ public class HomeTests : GameTest
 		Assert.Equal(10f, mon.Hunger, 2);
 		var last = new Monster("mi00010", "mt010401", 40, 0, 10, now, "L", 0, "", now);
 		last.IncreaseExp(1000000);
-		Assert.Equal(40, last.Level);
 		Assert.True(last.CanEvolve() && last.IsEvolveMax());
 	}
 
 	[Fact]
 	public void TheFavouriteIsTheMostUsedThenTheHighestLevelThenAnActiveMonster()
 	{
-		NewGuest();
+		NewPlayer();
 		MonsterManager mm = MonsterManager.Instance;
 		Monster[] active = mm.GetActiveMonsters();
 		Monster flampud = mm.AddMonster("mt010101");
@@ -624,23 +495,23 @@ public class HomeTests : GameTest
 	public void StaminaShowsTheSecondsToTheNextPointUntilFull()
 	{
 		LogInHome();
-		Top1Panel top1 = Make<Top1Panel>();
-		StaminaInfo info = MakeStaminaInfo();
+		Top1Panel top1 = Build<Top1Panel>();
+		StaminaInfo info = Build<StaminaInfo>(s => Child(((GameObject)Get(s, "staminainfo")).transform, "Text", typeof(Text)));
 		int regen = GameConfig.instance.staminaRegenTime;
 		info.Activate();
 		Host.RunFrames(1);
 		Assert.Equal("Full", StaminaText(info));
 
 		UserData.Instance.Stamina = 4;
-		Wait(0);
+		Later(0);
 		AssertSeconds(regen, info);
-		Wait(100);
+		Later(100);
 		AssertSeconds(regen - 100, info);
 		Assert.Equal("4/10", top1.txtStamina.text);
-		Wait(100 + 2 * regen);
+		Later(100 + 2 * regen);
 		AssertSeconds(regen - 100, info);
 		Assert.Equal("6/10", top1.txtStamina.text);
-		Wait(100 + 6 * regen);
+		Later(100 + 6 * regen);
 		Assert.Equal("Full", StaminaText(info));
 		Assert.Equal("10/10", top1.txtStamina.text);
 

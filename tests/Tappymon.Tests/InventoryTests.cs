@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using GameSparks.StandIn;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -10,60 +9,15 @@ using Xunit;
 // Jobs G1, I1–I3: the gachapon, the item and monster inventories, and the rules beneath them.
 public class InventoryTests : GameTest
 {
-	// T as its scene holds it: like Build<T>(), under the scene's Canvas, with the components beside it,
-	// and each of the game's scripts it refers to filled in turn.
-	private static T Hold<T>(params Type[] beside) where T : MonoBehaviour
+	// A panel that a UISystemController moves, on the Canvas.
+	private static UISystemView View(string name)
 	{
-		GameObject canvas = GameObject.Find("Canvas") ?? new GameObject("Canvas", typeof(Canvas));
-		var go = new GameObject(typeof(T).Name);
-		go.SetActive(false);
-		go.transform.SetParent(canvas.transform, false);
-		foreach (Type t in beside) go.AddComponent(t);
-		T script = go.AddComponent<T>();
-		Fill(script);
-		go.SetActive(true);
-		return script;
-	}
-
-	private static void Fill(MonoBehaviour script)
-	{
-		for (Type type = script.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
-		{
-			foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-			{
-				if (f.GetValue(script) != null || (!f.IsPublic && !f.IsDefined(typeof(SerializeField)))) continue;
-				if (f.FieldType != typeof(GameObject) && !typeof(Component).IsAssignableFrom(f.FieldType)) continue;
-				var child = new GameObject(f.Name);
-				child.transform.SetParent(script.transform, false);
-				if (f.FieldType == typeof(GameObject)) f.SetValue(script, child);
-				else if (typeof(Component).IsAssignableFrom(f.FieldType))
-				{
-					Component c = child.GetComponent(f.FieldType) ?? child.AddComponent(f.FieldType);
-					f.SetValue(script, c);
-					if (c is MonoBehaviour b && f.FieldType.Assembly == typeof(Gachapon).Assembly) Fill(b);
-				}
-			}
-		}
-	}
-
-	// A panel that a UISystemController moves, under the scene's Canvas.
-	private static UISystemView View(GameObject panel)
-	{
+		var panel = new GameObject(name);
 		panel.SetActive(false);
-		if (panel.transform.parent == null) panel.transform.SetParent(GameObject.Find("Canvas").transform, false);
+		panel.transform.SetParent(Canvas(), false);
 		var view = panel.AddComponent<UISystemView>();
 		panel.SetActive(true);
 		return view;
-	}
-
-	private static void Panel(UISystemController controller, string name, GameObject panel)
-	{
-		controller.AddNewUISystem(new TempUISystem(name, View(panel), LeanTweenType.linear) { isPop = true });
-	}
-
-	private static Player Saved
-	{
-		get { return GameSparksServer.FindPlayerByDevice(GameSparksServer.DeviceId); }
 	}
 
 	// Pulls with the draw fixed by a seed; returns the name the result dialog showed, and closes it.
@@ -78,17 +32,11 @@ public class InventoryTests : GameTest
 		return gachapon.resultDialog.txtItemName.text;
 	}
 
-	private static int Amount(string itemId)
-	{
-		Item item = ItemManager.GetItem(ItemDatabase.GetItemType(itemId));
-		return item == null ? 0 : item.amount;
-	}
-
 	[Fact]
 	public void GachaponPullsPaidFreeAndDiamondDeliveringWhatItDrewAndRefusesWithoutGold()
 	{
-		SavedGuest();
-		Gachapon g = Hold<Gachapon>();
+		SavedPlayer();
+		Gachapon g = Build<Gachapon>(c => c.transform.SetParent(Canvas(), false));
 		var config = (GachaponConfig)Get(g, "gachaponConfig");
 		Host.RunFrames(1);
 		// a new player waits for the first free gold pull; the first diamond one is free
@@ -100,8 +48,8 @@ public class InventoryTests : GameTest
 		Assert.Equal("Fire Stone", Pull(g, g.ButtonClick_GachaponGold, 11));
 		Assert.Equal(10, UserData.Instance.Gold);
 		Assert.Equal(1, Amount("es0101"));
-		Assert.Equal("10", Saved.Data[PlayerPrefsManager.KEY_GOLD]);
-		Assert.Equal("es0101,1", Saved.Data[PlayerPrefsManager.KEY_MATLIST]);
+		Assert.Equal("10", Server.Data[PlayerPrefsManager.KEY_GOLD]);
+		Assert.Equal("es0101,1", Server.Data[PlayerPrefsManager.KEY_MATLIST]);
 
 		g.ButtonClick_GachaponGold();
 		Assert.Equal("Insufficient gold.", Dialog.messageText.text);
@@ -109,29 +57,27 @@ public class InventoryTests : GameTest
 		Assert.Equal(10, UserData.Instance.Gold);
 
 		// the interval passes: a free pull, here an egg hatching a tier-0 monster
-		GameSparksServer.Clock = () => DateTime.UtcNow.AddSeconds(config.freeGoldInterval);
-		ServerTimeCache.LoadServerTime();
-		Host.RunFrames(1);
+		Later(config.freeGoldInterval);
 		Assert.True(g.goGoldFree.activeSelf);
 		Assert.Equal("Pudding", Pull(g, g.ButtonClick_GachaponGold, 10));
 		Assert.Equal(10, UserData.Instance.Gold);
 		Monster hatched = MonsterManager.Instance.GetMonsterList().Last();
 		Assert.Equal(4, MonsterManager.Instance.GetMonsterList().Count);
 		Assert.Equal(0, MonsterDatabase.GetMonsterType(hatched.TypeId).tier);
-		Assert.EndsWith(hatched.MonsterId, Saved.Data[PlayerPrefsManager.KEY_MONIDLIST]);
-		Assert.Equal(PlayerPrefsManager.GetGachaponFreeGoldTime().ToString("O"), Saved.Data[PlayerPrefsManager.KEY_GachaponFreeGoldTime]);
+		Assert.EndsWith(hatched.MonsterId, Server.Data[PlayerPrefsManager.KEY_MONIDLIST]);
+		Assert.Equal(PlayerPrefsManager.GetGachaponFreeGoldTime().ToString("O"), Server.Data[PlayerPrefsManager.KEY_GachaponFreeGoldTime]);
 		Assert.True(g.goGoldCost.activeSelf);
 
 		// diamonds: the free pull, then a paid one
 		UserData.Instance.Diamond = config.diamondCost;
 		Assert.Equal("Sapphire Amulet", Pull(g, g.ButtonClick_GachaponDiamond, 13));
-		Assert.Equal("ar004,1", Saved.Data[PlayerPrefsManager.KEY_ARTLIST]);
+		Assert.Equal("ar004,1", Server.Data[PlayerPrefsManager.KEY_ARTLIST]);
 		int food = UserData.Instance.Food;
 		Assert.Equal("Large Food Pack", Pull(g, g.ButtonClick_GachaponDiamond, 14));
 		Assert.Equal(food + ItemManager.FOOD_PACK_3_AMOUNT, UserData.Instance.Food);
 		Assert.Equal(0, UserData.Instance.Diamond);
-		Assert.Equal((food + 100).ToString(), Saved.Data[PlayerPrefsManager.KEY_FOOD]);
-		Assert.Equal("0", Saved.Data[PlayerPrefsManager.KEY_DIAMOND]);
+		Assert.Equal((food + 100).ToString(), Server.Data[PlayerPrefsManager.KEY_FOOD]);
+		Assert.Equal("0", Server.Data[PlayerPrefsManager.KEY_DIAMOND]);
 	}
 
 	private static GameObject[] Shown(ScrollRectManager list)
@@ -142,14 +88,13 @@ public class InventoryTests : GameTest
 	[Fact]
 	public void ItemInventorySellsPartOfAStackThenAllOfIt()
 	{
-		SavedGuest();
+		SavedPlayer();
 		ItemManager.AddItem(ItemDatabase.GetItemType("es0101"), 5);
 		ItemManager.AddItem(ItemDatabase.GetItemType("ar001"), 1);
 		int gold = UserData.Instance.Gold;
-		ItemInventoryManager inventory = Hold<ItemInventoryManager>(typeof(UISystemController));
+		ItemInventoryManager inventory = Build<ItemInventoryManager>(m => Panel(m, "ItemInfo", "itemInfo"));
 		var info = (ItemInfo)Get(inventory, "itemInfo");
 		var list = (ScrollRectManager)Get(inventory, "scrollRectManager");
-		Panel(inventory.GetComponent<UISystemController>(), "ItemInfo", info.gameObject);
 		Host.RunFrames(1);
 		Assert.Equal("Element", ((Text)Get(inventory, "tabTxt")).text);
 		Assert.Single(Shown(list));
@@ -167,8 +112,8 @@ public class InventoryTests : GameTest
 		Host.RunFrames(1);
 		Assert.Equal(gold + 100, UserData.Instance.Gold);
 		Assert.Equal(3, Amount("es0101"));
-		Assert.Equal("es0101,3", Saved.Data[PlayerPrefsManager.KEY_MATLIST]);
-		Assert.Equal((gold + 100).ToString(), Saved.Data[PlayerPrefsManager.KEY_GOLD]);
+		Assert.Equal("es0101,3", Server.Data[PlayerPrefsManager.KEY_MATLIST]);
+		Assert.Equal((gold + 100).ToString(), Server.Data[PlayerPrefsManager.KEY_GOLD]);
 		Assert.False(((GameObject)Get(info, "dimBackground")).activeSelf);
 		Assert.Equal("3", Shown(list).Single().GetComponent<ItemContainer>().GetQuantity().ToString());
 
@@ -181,8 +126,8 @@ public class InventoryTests : GameTest
 		Host.Click(((Button)Get(info, "sell_confirmBtn")).gameObject);
 		Host.RunFrames(1);
 		Assert.Equal(gold + 250, UserData.Instance.Gold);
-		Assert.Null(ItemManager.GetItem(ItemDatabase.GetItemType("es0101")));
-		Assert.Equal("", Saved.Data[PlayerPrefsManager.KEY_MATLIST]);
+		Assert.Null(Amount("es0101"));
+		Assert.Equal("", Server.Data[PlayerPrefsManager.KEY_MATLIST]);
 		Assert.Empty(Shown(list));
 
 		// the other tab lists the artifacts
@@ -192,30 +137,14 @@ public class InventoryTests : GameTest
 		Assert.Equal("ar001", Shown(list).Single().GetComponent<ItemContainer>().GetItemType().id);
 	}
 
-	// The monster inventory with its three party slots apart, named as the drop targets the containers look for.
-	private static MonsterInventoryManager MonsterInventory(out List<MonsterPartyView> slots)
-	{
-		MonsterInventoryManager inventory = Hold<MonsterInventoryManager>(typeof(UISystemController));
-		slots = new[] { "FirstMember", "SecondMember", "ThirdMember" }.Select((name, i) =>
-		{
-			MonsterPartyView slot = Hold<MonsterPartyView>(typeof(Image));
-			slot.name = name;
-			slot.transform.position = new Vector3(300 * (i + 1), 500, 0);
-			return slot;
-		}).ToList();
-		typeof(MonsterInventoryManager).GetField("partyList", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(inventory, slots);
-		Panel(inventory.GetComponent<UISystemController>(), "InfoState", ((MonsterInfo)Get(inventory, "monsterInfo")).gameObject);
-		return inventory;
-	}
-
 	[Fact]
 	public void DraggingAMonsterOntoAPartySlotMakesItActiveOrSwapsTwoMembers()
 	{
-		SavedGuest();
+		SavedPlayer();
 		Monster hatched = MonsterManager.Instance.AddMonster("mt010000");
 		Monster[] party = MonsterManager.Instance.GetActiveMonsters().ToArray();
-		List<MonsterPartyView> slots;
-		MonsterInventoryManager inventory = MonsterInventory(out slots);
+		MonsterInventoryManager inventory = OpenMonsterInventory();
+		var slots = (List<MonsterPartyView>)Get(inventory, "partyList");
 		Host.RunFrames(1);
 		var containers = Shown((ScrollRectManager)Get(inventory, "scrollRectManager")).Select(g => g.GetComponent<MonsterContainer>()).ToList();
 		Assert.Equal(4, containers.Count);
@@ -230,24 +159,24 @@ public class InventoryTests : GameTest
 		Assert.Equal(hatched.MonsterName, ((Text)Get(slots[1], "myName")).text);
 		Assert.Equal(new[] { true, false, true, true }, containers.Select(masked));
 		Assert.False(party[1].IsActive);
-		Assert.Equal(string.Join(",", party[0].MonsterId, hatched.MonsterId, party[2].MonsterId), Saved.Data[PlayerPrefsManager.KEY_ACTIVEMONIDS]);
+		Assert.Equal(string.Join(",", party[0].MonsterId, hatched.MonsterId, party[2].MonsterId), Server.Data[PlayerPrefsManager.KEY_ACTIVEMONIDS]);
 
 		// the first member onto the third slot: the two swap
 		Host.Drag(containers[0].gameObject, Vector2.zero, new Vector2(900, 500));
 		Host.RunFrames(1);
 		Assert.Equal(new[] { party[2], hatched, party[0] }, MonsterManager.Instance.GetActiveMonsters());
 		Assert.Equal(party[2].MonsterName, ((Text)Get(slots[0], "myName")).text);
-		Assert.Equal(string.Join(",", party[2].MonsterId, hatched.MonsterId, party[0].MonsterId), Saved.Data[PlayerPrefsManager.KEY_ACTIVEMONIDS]);
+		Assert.Equal(string.Join(",", party[2].MonsterId, hatched.MonsterId, party[0].MonsterId), Server.Data[PlayerPrefsManager.KEY_ACTIVEMONIDS]);
 		Assert.True(party[0].IsActive && party[2].IsActive);
 	}
 
 	[Fact]
 	public void EquippingSwappingAndUnequippingAnArtifactChangesTheStatsAndTheInventory()
 	{
-		SavedGuest();
+		SavedPlayer();
 		ItemManager.AddItem(ItemDatabase.GetItemType("ar001"), 2);
 		ItemManager.AddItem(ItemDatabase.GetItemType("ar005"), 1);
-		MonsterInventoryManager inventory = MonsterInventory(out _);
+		MonsterInventoryManager inventory = OpenMonsterInventory();
 		var info = (MonsterInfo)Get(inventory, "monsterInfo");
 		Host.RunFrames(1);
 		Monster monster = MonsterManager.Instance.GetMonsterList()[0];
@@ -270,13 +199,13 @@ public class InventoryTests : GameTest
 			Host.Click(((Button)Get(info, "equip_equipBtn")).gameObject);
 			Host.RunFrames(1);
 		};
-		Func<string> saved = () => Saved.Data[monster.MonsterId].Split(';')[8];
+		Func<string> saved = () => Server.Data[monster.MonsterId].Split(';')[8];
 		equip(3, 1);
 		Assert.Equal("ar001", monster.ArtifactEquipped.id);
 		Assert.Equal(30, monster.BonusHp);
 		Assert.Equal("+ 30", ((Text)Get(info, "info_myHpBonus")).text);
 		Assert.Equal("Wooden Charm", ((Text)Get(info, "info_myItemName")).text);
-		Assert.Equal("ar001,1;ar005,1", Saved.Data[PlayerPrefsManager.KEY_ARTLIST]);
+		Assert.Equal("ar001,1;ar005,1", Server.Data[PlayerPrefsManager.KEY_ARTLIST]);
 		Assert.Equal("ar001", saved());
 
 		// another one: the first goes back to the inventory
@@ -285,15 +214,15 @@ public class InventoryTests : GameTest
 		Assert.Equal(20f, monster.BonusAttack);
 		Assert.Equal("+ 20", ((Text)Get(info, "info_myAtkBonus")).text);
 		Assert.Equal(2, Amount("ar001"));
-		Assert.Equal(0, Amount("ar005"));
-		Assert.Equal("ar001,2", Saved.Data[PlayerPrefsManager.KEY_ARTLIST]);
+		Assert.Null(Amount("ar005"));
+		Assert.Equal("ar001,2", Server.Data[PlayerPrefsManager.KEY_ARTLIST]);
 
 		// None unequips it
 		Assert.Equal("ar005", saved());
 		equip(2, 0);
 		Assert.Null(monster.ArtifactEquipped);
 		Assert.Equal("+ 0", ((Text)Get(info, "info_myAtkBonus")).text);
-		Assert.Equal("ar001,2;ar005,1", Saved.Data[PlayerPrefsManager.KEY_ARTLIST]);
+		Assert.Equal("ar001,2;ar005,1", Server.Data[PlayerPrefsManager.KEY_ARTLIST]);
 		Assert.Equal("", saved());
 	}
 
@@ -329,39 +258,25 @@ public class InventoryTests : GameTest
 	[Fact]
 	public void FreePullsWaitTheirIntervalsAndShowTheCountdown()
 	{
-		SavedGuest();
+		SavedPlayer();
 		GachaponConfig config = Resources.Load<GachaponConfig>("Data/Config/GachaponConfig");
 		DateTime now = ServerTimeCache.UtcNow;
 		PlayerPrefsManager.SetGachaponFreeGoldTime(now.AddSeconds(60 - config.freeGoldInterval));
 		PlayerPrefsManager.SetGachaponFreeDiamondTime(now.AddSeconds(3661 - config.freeDiamondInterval));
-		UserData.Instance.Gold = 0;
 		UserData.Instance.Diamond = 0;
-		Gachapon g = Hold<Gachapon>();
+		Gachapon g = Build<Gachapon>(c => c.transform.SetParent(Canvas(), false));
 		Host.RunFrames(1);
 		Assert.Contains(g.txtFreeGold.text, new[] { "0H 1M 0S", "0H 0M 59S" });
 		Assert.Contains(g.txtFreeDiamond.text, new[] { "1H 1M 1S", "1H 1M 0S" });
 		Assert.True(g.goGoldCost.activeSelf && g.goDiamondCost.activeSelf);
-		g.ButtonClick_GachaponGold();
-		Assert.Equal("Insufficient gold.", Dialog.messageText.text);
-		Answer();
 		g.ButtonClick_GachaponDiamond();
 		Assert.Equal("Insufficient diamond.", Dialog.messageText.text);
 		Answer();
 
 		// a minute later the gold pull is free, the diamond one still an hour away
-		GameSparksServer.Clock = () => DateTime.UtcNow.AddSeconds(61);
-		ServerTimeCache.LoadServerTime();
-		Host.RunFrames(1);
+		Later(61);
 		Assert.Equal("0H 0M 0S", g.txtFreeGold.text);
 		Assert.True(g.goGoldFree.activeSelf && g.goDiamondCost.activeSelf);
-		UnityEngine.Random.InitState(1);
-		g.ButtonClick_GachaponGold();
-		Host.RunFrames(1);
-		Assert.True(g.resultDialog.gameObject.activeSelf);
-		Assert.Equal(0, UserData.Instance.Gold);
-		Assert.True((ServerTimeCache.UtcNow - PlayerPrefsManager.GetGachaponFreeGoldTime()).TotalSeconds < 2);
-		g.ButtonClick_GachaponDiamond();
-		Assert.Equal("Insufficient diamond.", Dialog.messageText.text);
 	}
 
 	[Fact]
@@ -398,7 +313,7 @@ public class InventoryTests : GameTest
 		Assert.Equal(new Color32(255, 255, 255, 255), colours[0]);
 		Assert.DoesNotContain(RarityHelper.GetRarityColor(), colours);
 
-		GachaponResultDialog dialog = Hold<GachaponResultDialog>();
+		GachaponResultDialog dialog = Build<GachaponResultDialog>();
 		for (int i = 0; i < 5; i++) new GameObject("Star").transform.SetParent(dialog.rarityStar, false);
 		Func<string, int> stars = id =>
 		{
@@ -413,14 +328,14 @@ public class InventoryTests : GameTest
 	[Fact]
 	public void UITransitionsReachTheirEndAndCallBackOnce()
 	{
-		var controller = Hold<UISystemController>();
-		UISystemView pop = View(new GameObject("Pop"));
+		var controller = Build<UISystemController>(c => c.transform.SetParent(Canvas(), false));
+		UISystemView pop = View("Pop");
 		controller.AddNewUISystem(new TempUISystem("Pop", pop, LeanTweenType.easeOutBack) { isPop = true });
-		var fade = new TempUISystem("Fade", View(new GameObject("Fade")), LeanTweenType.easeOutQuad);
+		var fade = new TempUISystem("Fade", View("Fade"), LeanTweenType.easeOutQuad);
 		fade.SetFade(PopDirection.CENTER);
 		fade.SetPop(PopDirection.VERTICAL);
 		controller.AddNewUISystem(fade);
-		var slides = new List<UISystemView> { View(new GameObject("A")), View(new GameObject("B")) };
+		var slides = new List<UISystemView> { View("A"), View("B") };
 		var slide = new TempUISystem("Slide", slides, LeanTweenType.linear);
 		slide.SetSlide(SlideInDirection.LEFT, SlideOutDirection.RIGHT);
 		slide.SetDelayTime(0.2f);

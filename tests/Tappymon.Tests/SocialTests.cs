@@ -30,23 +30,8 @@ public class SocialTests : GameTest
 			GameSparksManager.Instance.LinkAccount();
 		}
 		Host.RunFrames(1);
-		new GameObject("Canvas");
+		Canvas();
 		return GameSparksManager.Instance.currentPlayerData.playerGameSparkID;
-	}
-
-	// A card prefab as the scene holds it: the view's references filled, and those of the views it holds.
-	static T Card<T>() where T : MonoBehaviour
-	{
-		T card = Build<T>();
-		foreach (var f in typeof(T).GetFields())
-			if (f.GetValue(card) is MonoBehaviour inner && inner.GetType().Assembly == typeof(T).Assembly)
-				foreach (var g in inner.GetType().GetFields().Where(g => typeof(Component).IsAssignableFrom(g.FieldType)))
-				{
-					var child = new GameObject(g.Name, g.FieldType);
-					child.transform.SetParent(inner.transform, false);
-					g.SetValue(inner, child.GetComponent(g.FieldType));
-				}
-		return card;
 	}
 
 	// The friends panel as the home scene holds it.
@@ -54,10 +39,9 @@ public class SocialTests : GameTest
 	{
 		FriendListView view = Build<FriendListView>();
 		view.friendSystemButton.gameObject.AddComponent<Image>();
-		view.textDescriptions = new[] { new GameObject("d0"), new GameObject("d1"), new GameObject("d2") };
-		view.friendInfoPrefab = Card<MyFriendView>().gameObject;
-		view.inviteFBFriendInfoPrefab = Card<InviteFriendView>().gameObject;
-		view.randomPersonInfoPrefab = Card<InviteFriendView>().gameObject;
+		view.friendInfoPrefab = Build<MyFriendView>().gameObject;
+		view.inviteFBFriendInfoPrefab = Build<InviteFriendView>().gameObject;
+		view.randomPersonInfoPrefab = Build<InviteFriendView>().gameObject;
 		view.friendInfoPrefab.GetComponent<MyFriendView>().insufficientFoodLabel.SetActive(false);
 		view.gameObject.AddComponent<FriendListController>();
 		Host.Click(view.friendSystemButton.gameObject);
@@ -87,7 +71,7 @@ public class SocialTests : GameTest
 		FriendMessageBoxView card = Build<FriendMessageBoxView>();
 		card.gameObject.AddComponent<Button>();
 		card.senderText.AddComponent<Text>();
-		card.senderInfoObj = Card<MyFriendView>().gameObject;
+		card.senderInfoObj = Build<MyFriendView>().gameObject;
 		card.senderInfoObj.transform.SetParent(card.transform, false);
 		return card.gameObject;
 	}
@@ -198,8 +182,8 @@ public class SocialTests : GameTest
 	[Fact]
 	public void FriendsNeedAFacebookLogin()
 	{
-		SavedGuest();
-		new GameObject("Canvas");
+		SavedPlayer();
+		Canvas();
 		FriendListView view = OpenFriends();
 		Assert.StartsWith("Login to Facebook", Dialog.messageText.text);
 		Assert.False(view.friendOptionPanel.activeSelf);

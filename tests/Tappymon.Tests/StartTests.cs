@@ -56,10 +56,9 @@ public class StartTests : GameTest
 		Answer();
 
 		Assert.Equal("Convert Successful", Dialog.messageText.text);
-		Player player = GameSparksServer.FindPlayerByDevice(GameSparksServer.DeviceId);
-		Assert.Equal("1234", player.Data[PlayerPrefsManager.KEY_GOLD]);
-		Assert.Equal("Ann", player.Data[PlayerPrefsManager.KEY_PLAYERNAME]);
-		Assert.Equal("mi00001,mi00002,mi00003", player.Data[PlayerPrefsManager.KEY_MONIDLIST]);
+		Assert.Equal("1234", Server.Data[PlayerPrefsManager.KEY_GOLD]);
+		Assert.Equal("Ann", Server.Data[PlayerPrefsManager.KEY_PLAYERNAME]);
+		Assert.Equal("mi00001,mi00002,mi00003", Server.Data[PlayerPrefsManager.KEY_MONIDLIST]);
 		Assert.Equal(CurrentVersion.GetVersion(), PlayerPrefsManager.GetVersion());
 		Answer();
 		Assert.True(LoginUI.LoginPanel.activeInHierarchy);
@@ -86,7 +85,7 @@ public class StartTests : GameTest
 	[Fact]
 	public void ReturningGuestGetsTheSavedGameBackAndGoesHome()
 	{
-		SavedGuest();
+		SavedPlayer();
 		UserData.Instance.Gold = 4321;
 		PlayerPrefsManager.SaveModifiedData();
 		Restart();
@@ -95,16 +94,12 @@ public class StartTests : GameTest
 		Assert.True(LoginUI.LoginPanel.activeInHierarchy);
 		Host.Click(LoginUI.StartBtn.gameObject);
 		Host.RunFrames(1);
-		Assert.Equal("LoadingScene", Scene);
-		Build<LoadingScene>();
-		Host.RunSeconds(2.1f);
+		AfterLoading("MainMonScene");
 
-		Assert.Equal("MainMonScene", Scene);
 		Assert.Equal(4321, UserData.Instance.Gold);
 		Assert.Equal(3, MonsterManager.Instance.GetMonsterList().Count);
-		Player player = GameSparksServer.FindPlayerByDevice(GameSparksServer.DeviceId);
-		Assert.Equal("True", player.Data[PlayerPrefsManager.KEY_IS_ACTIVE]);
-		Assert.True(player.Data.ContainsKey(PlayerPrefsManager.KEY_LAST_LOGIN));
+		Assert.Equal("True", Server.Data[PlayerPrefsManager.KEY_IS_ACTIVE]);
+		Assert.True(Server.Data.ContainsKey(PlayerPrefsManager.KEY_LAST_LOGIN));
 	}
 
 	[Fact]
@@ -125,12 +120,7 @@ public class StartTests : GameTest
 	[Fact]
 	public void FacebookLoginOfAnAccountWithDataGoesHomeAndWarnsOfAnotherAccount()
 	{
-		FacebookStandIn.Account = new FacebookAccount { Id = "fb-ann", Name = "Ann", Email = "ann@example.com" };
-		OpenTitle();
-		Host.Click(LoginUI.FBLogin.gameObject);
-		Answer();
-		GameSparksManager.Instance.LinkAccount();
-		Host.RunFrames(1);
+		SavedPlayer(new FacebookAccount { Id = "fb-ann", Name = "Ann", Email = "ann@example.com" });
 		PlayerPrefsManager.SetFacebookId("fb-bob");
 		Restart();
 
@@ -177,7 +167,7 @@ public class StartTests : GameTest
 	[Fact]
 	public void ResumingReloadsTheServerTime()
 	{
-		SavedGuest();
+		SavedPlayer();
 		Restart();
 		OpenTitle();
 		Host.Click(LoginUI.StartBtn.gameObject);
