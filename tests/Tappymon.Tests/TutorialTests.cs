@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -186,6 +187,17 @@ public class TutorialTests : GameTest
 		Assert.Equal("Annie", Server.Data[PlayerPrefsManager.KEY_PLAYERNAME]);
 		Assert.Contains(";mt010104;", Server.Data[evolved.MonsterId]);
 		Assert.Contains("ar001", Server.Data[evolved.MonsterId]);
+
+		// Logging in again gives the same game back.
+		string[] monsters = MonsterManager.Instance.GetMonsterList().Select(m => m.MonsterId + m.TypeId + m.Level + m.ArtifactEquipped?.id).ToArray();
+		Restart();
+		OpenTitle();
+		Host.Click(LoginUI.StartBtn.gameObject);
+		Host.RunFrames(1);
+		AfterLoading("MainMonScene");
+		Assert.Equal(gold + 3000, UserData.Instance.Gold);
+		Assert.Equal(food + 30, UserData.Instance.Food);
+		Assert.Equal(monsters, MonsterManager.Instance.GetMonsterList().Select(m => m.MonsterId + m.TypeId + m.Level + m.ArtifactEquipped?.id));
 	}
 
 	[Fact]
