@@ -17,16 +17,10 @@ public class InvokeTimer : MonoBehaviour
 	public void Cancel()
 	{
 		CancelInvoke("Fire");
-		callback = null;
 	}
 
 	void Fire()
 	{
-		if (callback != null)
-		{
-			var handler = callback;
-			callback = null;
-			handler(gameObject);
-		}
+		callback(gameObject);
 	}
 }

@@ -40,16 +40,14 @@ public class ShakeObject : MonoBehaviour
 			return;
 		}
 
+		if (timeLeft <= Time.deltaTime)
+		{
+			StopShake();
+			return;
+		}
+
 		timeLeft -= Time.deltaTime;
 		strength = System.Math.Max(0, strength - decay * Time.deltaTime);
-		if (timeLeft <= 0)
-		{
-			timeLeft = 0;
-			GetComponent<RectTransform>().anchoredPosition = origin;
-		}
-		else
-		{
-			GetComponent<RectTransform>().anchoredPosition = origin + Random.insideUnitCircle * strength;
-		}
+		GetComponent<RectTransform>().anchoredPosition = origin + Random.insideUnitCircle * strength;
 	}
 }
