@@ -47,6 +47,22 @@ public class RuleTests : GameTest
 	}
 
 	[Fact]
+	public void ClearedDataDropsItsPendingChangesAndAResetDataOutlivesItsBackup()
+	{
+		SavedPlayer();
+		UserData.Instance.Gold = 5;
+		PlayerPrefsManager.ClearAllData();
+		bool saved = false;
+		PlayerPrefsManager.SaveModifiedData(() => saved = true);
+		Assert.True(saved);
+
+		PlayerPrefsManager.ResetToBackupData();
+		UserData.Instance.Gold = 7;
+		PlayerPrefsManager.ClearBackupData();
+		Assert.Equal(7, PlayerPrefsManager.GetUserGold(0));
+	}
+
+	[Fact]
 	public void StaminaRegeneratesWithTimeUpToTheCap()
 	{
 		GameConfig config = GameConfig.instance;

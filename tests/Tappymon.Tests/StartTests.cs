@@ -65,6 +65,19 @@ public class StartTests : GameTest
 	}
 
 	[Fact]
+	public void OldSaveWithAnEmptyMonsterListIsReadAndUploaded()
+	{
+		PlayerPrefs.SetString(PlayerPrefsManager.KEY_VERSION, "0.8.5");
+		PlayerPrefs.SetString(PlayerPrefsManager.KEY_MONIDLIST, "");
+		Assert.Empty(PlayerPrefsManagerBackup.GetMonsterList());
+
+		OpenTitle();
+		Answer();
+		Assert.Equal("Convert Successful", Dialog.messageText.text);
+		Assert.Equal("", Server.Data[PlayerPrefsManager.KEY_MONIDLIST]);
+	}
+
+	[Fact]
 	public void NewGuestGetsTheStarterMonstersAndGoesToTheTutorial()
 	{
 		OpenTitle();
@@ -100,6 +113,23 @@ public class StartTests : GameTest
 		Assert.Equal(3, MonsterManager.Instance.GetMonsterList().Count);
 		Assert.Equal("True", Server.Data[PlayerPrefsManager.KEY_IS_ACTIVE]);
 		Assert.True(Server.Data.ContainsKey(PlayerPrefsManager.KEY_LAST_LOGIN));
+	}
+
+	[Fact]
+	public void ReturningGuestWithAnEmptyPartySlotLogsIn()
+	{
+		SavedPlayer();
+		Monster removed = MonsterManager.Instance.GetActiveMonsters()[1];
+		MonsterManager.Instance.RemoveMonster(removed);
+		PlayerPrefsManager.SaveModifiedData();
+		Restart();
+
+		OpenTitle();
+		Host.Click(LoginUI.StartBtn.gameObject);
+		Host.RunFrames(1);
+		AfterLoading("MainMonScene");
+		Assert.Null(MonsterManager.Instance.GetActiveMonsters()[1]);
+		Assert.DoesNotContain(removed.MonsterId, MonsterManager.Instance.GetMonsterList().Select(m => m.MonsterId));
 	}
 
 	[Fact]

@@ -146,7 +146,7 @@ public static class PlayerPrefsManager
         LocalDataConvertString(PlayerPrefsManager.KEY_MONIDLIST, "mi00001,mi00002,mi00003");
         if (PlayerPrefs.HasKey(PlayerPrefsManager.KEY_MONIDLIST))
         {
-            IEnumerable<string> monIdList = PlayerPrefs.GetString(PlayerPrefsManager.KEY_MONIDLIST).Split(',');
+            IEnumerable<string> monIdList = PlayerPrefs.GetString(PlayerPrefsManager.KEY_MONIDLIST).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             foreach (var i in monIdList)
             {
                 Monster monster = MonsterFactory.CreateMonster(MonsterSerializer.Deserialize(PlayerPrefs.GetString(i)));
@@ -200,7 +200,7 @@ public static class PlayerPrefsManager
         //monster
         if (gameDataDict.ContainsKey(PlayerPrefsManager.KEY_MONIDLIST))
         {
-            IEnumerable<string> monIdList = gameDataDict[PlayerPrefsManager.KEY_MONIDLIST].Split(',');
+            IEnumerable<string> monIdList = gameDataDict[PlayerPrefsManager.KEY_MONIDLIST].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             foreach (var i in monIdList)
             {
                 Monster monster = MonsterFactory.CreateMonster(MonsterSerializer.Deserialize(gameDataDict[i]));
@@ -228,6 +228,7 @@ public static class PlayerPrefsManager
     public static void ClearAllData()
     {
         gameDataDict.Clear();
+        modifiedList.Clear();
     }
     static void GameDataDictChecking(string _key, string _value)
     {
@@ -276,7 +277,7 @@ public static class PlayerPrefsManager
     }
     public static void ResetToBackupData()
     {
-        gameDataDict = gameDataDict_backup;
+        gameDataDict = new Dictionary<string, string>(gameDataDict_backup);
     }
     public static void ClearBackupData()
     {
@@ -324,6 +325,8 @@ public static class PlayerPrefsManager
     public static void RemoveMonster(string monsterId)
     {
         PlayerPrefs.DeleteKey(monsterId);
+        gameDataDict.Remove(monsterId);
+        modifiedList.Remove(monsterId);
     }
 
     public static void SetActiveMonsters(Monster[] monsters)

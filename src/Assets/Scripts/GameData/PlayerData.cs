@@ -22,7 +22,7 @@ public class StaminaValue
         return new StaminaValue(int.Parse(values[0]), DateTime.ParseExact(values[1], TIME_FORMAT, CultureInfo.InvariantCulture).ToUniversalTime());
     }
 
-    public string ToString() { return "StaminaValue[lastStamina=" + lastStamina + " lastTime=" + lastTime + "]"; }
+    public override string ToString() { return "StaminaValue[lastStamina=" + lastStamina + " lastTime=" + lastTime + "]"; }
 }
 
 public class UserData
@@ -56,6 +56,7 @@ public class UserData
         set
         {
             level = value;
+            maxExp = GetMaxExp();
             PlayerPrefsManager.SetUserLevel(level);
             OnLevelUp();
         }
@@ -70,8 +71,8 @@ public class UserData
 
             while (exp >= maxExp)
             {
-                Level++;
                 exp -= maxExp;
+                Level++;
                 maxExp = GetMaxExp();
             }
 

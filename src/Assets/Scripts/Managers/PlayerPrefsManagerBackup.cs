@@ -54,7 +54,7 @@ public static class PlayerPrefsManagerBackup
 
         if (PlayerPrefs.HasKey(KEY_MONIDLIST))
         {
-            var monIds = PlayerPrefs.GetString(KEY_MONIDLIST).Split(',');
+            var monIds = PlayerPrefs.GetString(KEY_MONIDLIST).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             foreach (var monId in monIds)
             {
                 monsterList.Add(MonsterFactory.CreateMonster(MonsterSerializer.Deserialize(PlayerPrefs.GetString(monId))));

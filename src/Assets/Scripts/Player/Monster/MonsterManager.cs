@@ -39,7 +39,7 @@ public class MonsterManager
             for (int i = 0; i < ACTIVE_MONSTER_COUNT; i++)
             {
                 Monster mon = monsterList.Find(x => x.MonsterId == activeMonIds[i]);
-                mon.InitMon(true);
+                if (mon != null) mon.InitMon(true);
                 activeMonsters[i] = mon;
             }
         }
