@@ -272,6 +272,25 @@ public class BattleTests : GameTest
 	}
 
 	[Fact]
+	public void BattleWithAnEmptySlotInThePartyIsFoughtByTheOthers()
+	{
+		SavedPlayer();
+		DungeonManager.SetCurrentDungeon("dg_0002");
+		MonsterManager.Instance.GetActiveMonsters()[2] = null;
+		BattleScene battle = OpenBattle();
+		Host.RunSeconds(1.6f);
+		BattleMonster[] party = battle.GetMyMonsters();
+		Assert.Null(party[2]);
+
+		// the empty slot cannot be chosen; when both fall the battle is lost
+		battle.SelectMonster(2);
+		Assert.Same(party[0], battle.GetMyMon());
+		Host.RunSeconds(30f);
+		Assert.True(party[0].IsDead && party[1].IsDead);
+		Assert.True(battle.goResultLose.activeSelf);
+	}
+
+	[Fact]
 	public void ResultsAddTheRewardsRateTheDungeonAndUnlockTheNext()
 	{
 		SavedPlayer();

@@ -120,7 +120,9 @@ public class BattleScene : MonoBehaviour
 		materialText.text = matEarned.ToString();
 		textFoodCount.text = foodCount.ToString();
 		for(int i = 0; i < myMonsters.Length; i++) {
-			slotList[i].Invalidate();
+			if(myMonsters[i] != null) {
+				slotList[i].Invalidate();
+			}
 		}
 		opponentHpBar.Value = (oppMon.CurrentHp / oppMon.MaxHp);
 		txtOppHp.text = oppMon.CurrentHp.ToString("0");
@@ -201,7 +203,7 @@ public class BattleScene : MonoBehaviour
 	//For mobile version.
 	public void SelectMonster(int index)
 	{
-		if(isBattleStarted && index != selectedMonIndex && myMonsters[index].CurrentHp > 0 && !myMon.IsDisabled()) {
+		if(isBattleStarted && index != selectedMonIndex && myMonsters[index] != null && myMonsters[index].CurrentHp > 0 && !myMon.IsDisabled()) {
 			SwapMonster(index);
 		}
 	}
@@ -587,7 +589,7 @@ public class BattleScene : MonoBehaviour
 			if(mon == myMon) {
 				bool isMonStillAlive = false;
 				for(int i = 0; i < monsterCount; i++) {
-					if(myMonsters[i].IsDead == false) {
+					if(myMonsters[i] != null && myMonsters[i].IsDead == false) {
 						SwapMonster(i);
 						isMonStillAlive = true;
 						break;
@@ -1264,7 +1266,7 @@ public class BattleScene : MonoBehaviour
 		skillPrefabDic = new Dictionary<string, Object>();
 		//From player's monster
 		foreach(BattleMonster mon in myMonsters) {
-			if(mon.Skill != null && !skillPrefabDic.ContainsKey(mon.Skill.damagePath)) {
+			if(mon != null && mon.Skill != null && !skillPrefabDic.ContainsKey(mon.Skill.damagePath)) {
 				skillPrefabDic.Add(mon.Skill.damagePath, Resources.Load(mon.Skill.damagePath));
 			}
 		}
