@@ -261,6 +261,22 @@ public class HomeTests : GameTest
 	}
 
 	[Fact]
+	public void BackClosesTheSettingsOnAHomeScreenWithoutTheChartsAndCredits()
+	{
+		SavedPlayer();
+		AfterLoading("MainMonScene");
+		MainMonScene home = OpenHome();
+		home.elementChartDialog = null;
+		home.characterEvolveDialog = null;
+		home.creditsPageDialog = null;
+		Host.RunFrames(2);
+		home.ButtonClick_Setting();
+		Host.PressKey(KeyCode.Escape);
+		Host.RunFrames(1);
+		Assert.False(home.settingDialog.gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void LinkingAGuestToAnEmptyFacebookAccountMovesTheDataThere()
 	{
 		MainMonScene home = LogInHome();

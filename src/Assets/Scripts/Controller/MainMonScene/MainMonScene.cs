@@ -550,15 +550,15 @@ public class MainMonScene : MonoBehaviour
             {
                 storeDialog.Close();
             }
-            else if (elementChartDialog.gameObject.activeSelf)
+            else if (elementChartDialog != null && elementChartDialog.gameObject.activeSelf)
             {
                 CloseElementChartDialog();
             }
-            else if (characterEvolveDialog.gameObject.activeSelf)
+            else if (characterEvolveDialog != null && characterEvolveDialog.gameObject.activeSelf)
             {
                 CloseCharacterEvolveDialog();
             }
-			else if (creditsPageDialog.gameObject.activeSelf)
+			else if (creditsPageDialog != null && creditsPageDialog.gameObject.activeSelf)
 			{
 				CloseCreditsPageDialog();
 			}
