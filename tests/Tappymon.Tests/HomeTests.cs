@@ -91,6 +91,14 @@ public class HomeTests : GameTest
 		Tap(home);
 		Assert.Equal(1f, mons[1].Hunger, 1);
 		Assert.Equal(5f, mons[0].Hunger, 1);
+
+		// choosing a slot turns the wheel to it, the one shown included
+		panel.SetCurrentIndex(1);
+		Host.RunSeconds(1);
+		Assert.Equal(1, panel.currentIndex);
+		panel.SetCurrentIndex(0);
+		Host.RunSeconds(1);
+		Assert.Equal(0, panel.currentIndex);
 	}
 
 	[Fact]

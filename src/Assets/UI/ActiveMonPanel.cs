@@ -114,7 +114,7 @@ public class ActiveMonPanel : MonoBehaviour , IDragHandler, IEndDragHandler, IPo
 	{
 		if (index >= 0 && index < 3)
 		{			
-			RotateMon(index * -120);
+			RotateMon(axis.localEulerAngles.y - index * 120);
 		}
 	}
 
