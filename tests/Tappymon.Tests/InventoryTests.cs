@@ -374,5 +374,12 @@ public class InventoryTests : GameTest
 		Host.RunSeconds(0.8f);
 		Assert.Equal(5, calls);
 		Assert.True(slides[0].transform.localPosition.x > slides[0].maxBoundX);
+
+		// on a moved and scaled canvas the group still slides back to where it was laid out
+		Canvas().position = new Vector3(384, 683, 0);
+		Canvas().localScale = new Vector3(0.5f, 0.5f, 1);
+		controller.ActivateUI(TransitionType.IN, null, "Slide");
+		Host.RunSeconds(0.8f);
+		Assert.Equal(slides[1].originPos, slides[1].transform.localPosition);
 	}
 }

@@ -48,7 +48,7 @@ namespace UISystem
 				// If the user selected custom position, which should override default system transition
 				if (uiSystemView.isCustom)
 				{
-					uiSystemView.myRectTransform.position = uiSystemView.customPos;
+					uiSystemView.myRectTransform.anchoredPosition3D = uiSystemView.customPos;
 				}
 				else
 				{
@@ -308,7 +308,7 @@ namespace UISystem
 		{
 			BackToStartingPosition();
 
-			LeanTween.move(gameObject, uiSystemView.originPos, SetSpeed())
+			LeanTween.move(uiSystemView.myRectTransform, uiSystemView.originPos, SetSpeed())
 					.setEase(uiSystemView.movementType)
 					.setDelay(uiSystemView.delayTime)
 					.setOnComplete(OnComplete);
@@ -321,7 +321,7 @@ namespace UISystem
 		{
 			Vector2 value = GoToOutsidePosition();
 
-			LeanTween.move(gameObject, value, SetSpeed())
+			LeanTween.move(uiSystemView.myRectTransform, value, SetSpeed())
 					.setEase(uiSystemView.movementType)
 					.setDelay(uiSystemView.delayTime)
 					.setOnComplete(OnComplete);
