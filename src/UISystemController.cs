@@ -171,6 +171,7 @@ public class UISystemController : MonoBehaviour {
 
 	private void SetUISystem(TransitionType _type, Action _callback, params string[] _names)
 	{
+		Dictionary<string, Action> previousCallbacks = new Dictionary<string, Action>(OnCompleteTransition);
 		AddOnCompleteTransition(_callback, _names);
 		foreach(TempUISystem temp in allUI)
 		{
@@ -179,7 +180,7 @@ public class UISystemController : MonoBehaviour {
 				if(temp.name == s) {
 					if(!temp.isGroup) {
 						if(temp.uiSystem != null) {
-							temp.uiSystem.OnComplete -= OnCompleteTransition[s];
+							temp.uiSystem.OnComplete -= previousCallbacks.ContainsKey(s) ? previousCallbacks[s] : null;
 							temp.uiSystem.OnComplete += OnCompleteTransition[s];
 							temp.uiSystem.isSlide = temp.isSlide;
 							temp.uiSystem.isFade = temp.isFade;
@@ -203,7 +204,7 @@ public class UISystemController : MonoBehaviour {
 							if(temp.uiSystems[i] != null) {
 								//add callback on the last item for non sequential operation
 								if(i == temp.uiSystems.Count-1) {
-									temp.uiSystems[i].OnComplete -= OnCompleteTransition[s];
+									temp.uiSystems[i].OnComplete -= previousCallbacks.ContainsKey(s) ? previousCallbacks[s] : null;
 									temp.uiSystems[i].OnComplete += OnCompleteTransition[s];
 								}
 								

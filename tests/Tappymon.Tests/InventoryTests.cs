@@ -381,5 +381,11 @@ public class InventoryTests : GameTest
 		controller.ActivateUI(TransitionType.IN, null, "Slide");
 		Host.RunSeconds(0.8f);
 		Assert.Equal(slides[1].originPos, slides[1].transform.localPosition);
+
+		// opened and at once closed again: only the closing call back runs
+		controller.ActivateUI(true, () => calls += 10, "Pop");
+		controller.ActivateUI(false, () => calls++, "Pop");
+		Host.RunSeconds(1);
+		Assert.Equal(6, calls);
 	}
 }
