@@ -396,18 +396,18 @@ namespace UISystem
 		/// </summary>
 		void FlipIn()
 		{
-			LeanTween.rotateAround(gameObject, Vector3.up, 359f, SetSpeed())
+			LeanTween.rotateAround(gameObject, Vector3.up, 360f, SetSpeed())
 							.setEase(uiSystemView.movementType)
 							.setDelay(uiSystemView.delayTime)
 							.setOnComplete(OnComplete);
 		}
 
 		/// <summary>
-		/// Flips the view 359 degrees
+		/// Flips the view 360 degrees
 		/// </summary>
 		void FlipOut()
 		{
-			LeanTween.rotateAround(gameObject, Vector3.up, 359f, SetSpeed())
+			LeanTween.rotateAround(gameObject, Vector3.up, 360f, SetSpeed())
 							.setEase(uiSystemView.movementType)
 							.setDelay(uiSystemView.delayTime)
 							.setOnComplete(OnComplete);
@@ -424,16 +424,16 @@ namespace UISystem
 
 			if (totalTransition == 0)
 			{
+				if (transitionType == TransitionType.OUT)
+				{
+					if (!uiSystemView.isSlide)
+					{
+						GetComponent<RectTransform>().anchoredPosition3D = GoToOutsidePosition();
+					}
+				}
+
 				if (uiSystemView.OnComplete != null)
 				{
-					if (transitionType == TransitionType.OUT)
-					{
-						if (!uiSystemView.isSlide)
-						{
-							GetComponent<RectTransform>().anchoredPosition3D = GoToOutsidePosition();
-						}
-					}
-
 					uiSystemView.OnComplete();
 					uiSystemView.OnComplete = null;
 				}
