@@ -188,7 +188,6 @@ public class SoundManager : MonoBehaviour
                 if (source.clip != null && source.clip.name == audioClipName)
                 {
                     source.clip = null;
-                    break;
                 }
             }
         }
@@ -298,6 +297,7 @@ public class SoundManager : MonoBehaviour
 
             if(channel == SoundChannel.BackgroundMusic){
                 CancelInvoke("PlayNextBackgroundMusic");
+                currentBGM = string.Empty;
             }
         }
         else
@@ -323,6 +323,7 @@ public class SoundManager : MonoBehaviour
             
             if(channel == SoundChannel.BackgroundMusic){
                 CancelInvoke("PlayNextBackgroundMusic");
+                currentBGM = string.Empty;
             }
         }
         else
@@ -524,8 +525,8 @@ public class SoundManager : MonoBehaviour
 		{
 			if (BGMName != currentBGM)
 			{
-				currentBGM = BGMName;
-				PlayAudioInChannel(currentBGM, SoundChannel.BackgroundMusic, true, volume);
+				currentBGM = audioClipTable.ContainsKey(BGMName) ? BGMName : string.Empty;
+				PlayAudioInChannel(BGMName, SoundChannel.BackgroundMusic, true, volume);
 			}
 		}
 		public void PlayTitleMusic()
