@@ -47,7 +47,7 @@ public class ButtonExt : MonoBehaviour
 	/// <param name="clickHandler">Click handler.</param>
 	public void RemoveClickListener(Action<GameObject> clickHandler)
 	{
-		if (clickHandlerList.Contains(clickHandler))
+		if (clickHandlerList != null && clickHandlerList.Contains(clickHandler))
 		{
 			clickHandlerList.Remove(clickHandler);
 		}
@@ -58,7 +58,10 @@ public class ButtonExt : MonoBehaviour
 	/// </summary>
 	public void RemoveAllClickListeners()
 	{
-		clickHandlerList.Clear();
+		if (clickHandlerList != null)
+		{
+			clickHandlerList.Clear();
+		}
 	}
 
 	/// <summary>
