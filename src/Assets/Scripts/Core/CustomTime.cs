@@ -69,7 +69,7 @@ public class CustomTime : MonoBehaviour
 	#endregion
 
 	#region UIBehaviour
-	void Start()
+	void Awake()
 	{
 		_time = Time.time;
 		_deltaTime = Time.deltaTime;
