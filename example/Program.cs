@@ -16,9 +16,9 @@ public static class Program
 		title.SetActive(false);
 		TitleScene script = title.AddComponent<TitleScene>();
 		script.loadingPage = new GameObject("LoadingPage");
-		script.canvas = new GameObject("Canvas").GetComponent<RectTransform>();
+		script.canvas = new GameObject("Canvas", typeof(RectTransform)).GetComponent<RectTransform>();
 		script.canvas.sizeDelta = new Vector2(768, 1366);
-		script.startButton = new GameObject("StartButton").GetComponent<RectTransform>();
+		script.startButton = new GameObject("StartButton", typeof(RectTransform)).GetComponent<RectTransform>();
 		title.SetActive(true);
 		Host.RunFrames(2);
 
