@@ -91,6 +91,14 @@ public class HomeTests : GameTest
 		Tap(home);
 		Assert.Equal(1f, mons[1].Hunger, 1);
 		Assert.Equal(5f, mons[0].Hunger, 1);
+
+		// choosing a slot turns the wheel to it, the one shown included
+		panel.SetCurrentIndex(1);
+		Host.RunSeconds(1);
+		Assert.Equal(1, panel.currentIndex);
+		panel.SetCurrentIndex(0);
+		Host.RunSeconds(1);
+		Assert.Equal(0, panel.currentIndex);
 	}
 
 	[Fact]
@@ -258,6 +266,22 @@ public class HomeTests : GameTest
 		OpenTitle();
 		Assert.False(SoundManager.Instance.GetIsSoundEffectsOn());
 		Assert.False(SoundManager.Instance.GetIsBackgroundMusicOn());
+	}
+
+	[Fact]
+	public void BackClosesTheSettingsOnAHomeScreenWithoutTheChartsAndCredits()
+	{
+		SavedPlayer();
+		AfterLoading("MainMonScene");
+		MainMonScene home = OpenHome();
+		home.elementChartDialog = null;
+		home.characterEvolveDialog = null;
+		home.creditsPageDialog = null;
+		Host.RunFrames(2);
+		home.ButtonClick_Setting();
+		Host.PressKey(KeyCode.Escape);
+		Host.RunFrames(1);
+		Assert.False(home.settingDialog.gameObject.activeSelf);
 	}
 
 	[Fact]

@@ -48,7 +48,7 @@ namespace UISystem
 				// If the user selected custom position, which should override default system transition
 				if (uiSystemView.isCustom)
 				{
-					uiSystemView.myRectTransform.position = uiSystemView.customPos;
+					uiSystemView.myRectTransform.anchoredPosition3D = uiSystemView.customPos;
 				}
 				else
 				{
@@ -308,7 +308,7 @@ namespace UISystem
 		{
 			BackToStartingPosition();
 
-			LeanTween.move(gameObject, uiSystemView.originPos, SetSpeed())
+			LeanTween.move(uiSystemView.myRectTransform, uiSystemView.originPos, SetSpeed())
 					.setEase(uiSystemView.movementType)
 					.setDelay(uiSystemView.delayTime)
 					.setOnComplete(OnComplete);
@@ -321,7 +321,7 @@ namespace UISystem
 		{
 			Vector2 value = GoToOutsidePosition();
 
-			LeanTween.move(gameObject, value, SetSpeed())
+			LeanTween.move(uiSystemView.myRectTransform, value, SetSpeed())
 					.setEase(uiSystemView.movementType)
 					.setDelay(uiSystemView.delayTime)
 					.setOnComplete(OnComplete);
@@ -396,18 +396,18 @@ namespace UISystem
 		/// </summary>
 		void FlipIn()
 		{
-			LeanTween.rotateAround(gameObject, Vector3.up, 359f, SetSpeed())
+			LeanTween.rotateAround(gameObject, Vector3.up, 360f, SetSpeed())
 							.setEase(uiSystemView.movementType)
 							.setDelay(uiSystemView.delayTime)
 							.setOnComplete(OnComplete);
 		}
 
 		/// <summary>
-		/// Flips the view 359 degrees
+		/// Flips the view 360 degrees
 		/// </summary>
 		void FlipOut()
 		{
-			LeanTween.rotateAround(gameObject, Vector3.up, 359f, SetSpeed())
+			LeanTween.rotateAround(gameObject, Vector3.up, 360f, SetSpeed())
 							.setEase(uiSystemView.movementType)
 							.setDelay(uiSystemView.delayTime)
 							.setOnComplete(OnComplete);
@@ -424,16 +424,16 @@ namespace UISystem
 
 			if (totalTransition == 0)
 			{
+				if (transitionType == TransitionType.OUT)
+				{
+					if (!uiSystemView.isSlide)
+					{
+						GetComponent<RectTransform>().anchoredPosition3D = GoToOutsidePosition();
+					}
+				}
+
 				if (uiSystemView.OnComplete != null)
 				{
-					if (transitionType == TransitionType.OUT)
-					{
-						if (!uiSystemView.isSlide)
-						{
-							GetComponent<RectTransform>().anchoredPosition3D = GoToOutsidePosition();
-						}
-					}
-
 					uiSystemView.OnComplete();
 					uiSystemView.OnComplete = null;
 				}
