@@ -31,6 +31,8 @@ namespace GameSparks.StandIn
         public List<string> GiftedList { get; } = new List<string>();
         public List<string> PendingFriendRequest { get; } = new List<string>();
         public string FBLoggedIn { get; internal set; }
+        /// <summary>The progress document is missing: queries of it give no player_Data, FRIEND_DATA_FIXEDQUERY no row.</summary>
+        public bool NoDocument { get; set; }
 
         /// <summary>The other members of this player's friendsList team.</summary>
         public List<string> Friends { get; } = new List<string>();
@@ -63,6 +65,10 @@ namespace GameSparks.StandIn
         public static string DeviceId { get; set; } = DefaultDeviceId;
         /// <summary>When true every request answers {"error":"timeout"}.</summary>
         public static bool Offline { get; set; }
+        /// <summary>Requests of this class (e.g. "AccountDetailsRequest") answer {"error":"timeout"}.</summary>
+        public static string FailingRequest { get; set; }
+        /// <summary>When true a player with no linked account comes without externalIds, as the platform may send it.</summary>
+        public static bool OmitEmptyExternalIds { get; set; }
         /// <summary>What the GAME_VERSION event answers; null leaves currentGameVersion out.</summary>
         public static string GameVersion { get; set; }
         /// <summary>The server's clock, in UTC (GET_SERVER_TIME, message times).</summary>
@@ -81,6 +87,8 @@ namespace GameSparks.StandIn
             CurrentPlayerId = null;
             DeviceId = DefaultDeviceId;
             Offline = false;
+            FailingRequest = null;
+            OmitEmptyExternalIds = false;
             GameVersion = null;
             Clock = () => DateTime.UtcNow;
         }
@@ -99,7 +107,7 @@ namespace GameSparks.StandIn
             Dictionary<string, object> response;
             try
             {
-                if (Offline) throw new ServerError("error", "timeout");
+                if (Offline || type == FailingRequest) throw new ServerError("error", "timeout");
                 response = Serve(type, request);
             }
             catch (ServerError e)
@@ -213,7 +221,7 @@ namespace GameSparks.StandIn
         {
             var ids = new Dictionary<string, object>();
             if (p.FacebookId != null) ids["FB"] = p.FacebookId;
-            return ids;
+            return ids.Count == 0 && OmitEmptyExternalIds ? null : ids;
         }
 
         static Dictionary<string, object> Summary(Player p) =>
@@ -292,7 +300,7 @@ namespace GameSparks.StandIn
                     result["player_Data"] = Query(FindPlayer(Str(rq, "ID")) ?? throw new ServerError("ID", "INVALID"), rq.GetValueOrDefault("PATH"));
                     break;
                 case "FRIEND_DATA_FIXEDQUERY":
-                    result["player_Data"] = StrList(rq.GetValueOrDefault("ID")).Select(FriendRow).ToList();
+                    result["player_Data"] = StrList(rq.GetValueOrDefault("ID")).Where(id => FindPlayer(id)?.NoDocument != true).Select(FriendRow).ToList();
                     break;
                 case "FIND_RANDOM_PLAYER":
                     List<string> exclude = StrList(rq.GetValueOrDefault("currentFriendList"));
@@ -340,9 +348,10 @@ namespace GameSparks.StandIn
             return doc;
         }
 
-        // PATH "" gives the whole document, a key or a list of keys only those top-level fields.
+        // PATH "" gives the whole document, a key or a list of keys only those top-level fields; no document, nothing.
         static Dictionary<string, object> Query(Player p, object path)
         {
+            if (p.NoDocument) return null;
             Dictionary<string, object> doc = Document(p);
             if (path == null) throw new ServerError("PATH", "REQUIRED");
             if (path as string == "") return doc;
