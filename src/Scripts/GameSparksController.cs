@@ -334,11 +334,13 @@ public class GameSparksController : MonoBehaviour
                     if(result)
                     {
                         custom_response.isNewPlayer = response.NewPlayer.Value;
-                        onComplete(true, custom_response);
+                        if(onComplete != null)
+                            onComplete(true, custom_response);
                     }
                     else
                     {
-                        onComplete(true, custom_response);
+                        if(onComplete != null)
+                            onComplete(false, custom_response);
                     }
                 });
                 
@@ -351,7 +353,8 @@ public class GameSparksController : MonoBehaviour
                 result = result.Remove(result.Length - 1);
                 result = result.Replace("\"", string.Empty);
                 custom_response.JSON = result;
-                onComplete(false, custom_response);
+                if(onComplete != null)
+                    onComplete(false, custom_response);
             }
         });
     }
@@ -370,11 +373,13 @@ public class GameSparksController : MonoBehaviour
                     if(result)
                     {
                         custom_response.isNewPlayer = response.NewPlayer.Value;
-                        onComplete(true, custom_response);
+                        if(onComplete != null)
+                            onComplete(true, custom_response);
                     }
                     else
                     {
-                        onComplete(true, custom_response);
+                        if(onComplete != null)
+                            onComplete(false, custom_response);
                     }
                 });
                 
@@ -387,7 +392,8 @@ public class GameSparksController : MonoBehaviour
                 result = result.Remove(result.Length - 1);
                 result = result.Replace("\"", string.Empty);
                 custom_response.JSON = result;
-                onComplete(false, custom_response);
+                if(onComplete != null)
+                    onComplete(false, custom_response);
             }
         });
     }
@@ -439,7 +445,8 @@ public class GameSparksController : MonoBehaviour
             if(response.HasErrors)
             {
                 Debug.Log("Error loading query");
-                onComplete(false, new Dictionary<string, object>());
+                if(onComplete != null)
+                    onComplete(false, new Dictionary<string, object>());
             }
             else
             {
@@ -449,11 +456,13 @@ public class GameSparksController : MonoBehaviour
                 if(gsData != null)
                 {
                     userProgressData = Json.Deserialize(gsData.JSON) as Dictionary<string, object>;
-                    onComplete(true, userProgressData);
+                    if(onComplete != null)
+                        onComplete(true, userProgressData);
                 }
                 else
                 {
-                    onComplete(true, new Dictionary<string, object>());
+                    if(onComplete != null)
+                        onComplete(true, new Dictionary<string, object>());
                 }
             }
         });
@@ -465,7 +474,8 @@ public class GameSparksController : MonoBehaviour
             if(response.HasErrors)
             {
                 Debug.Log("Error loading query");
-                onComplete(false, null);
+                if(onComplete != null)
+                    onComplete(false, null);
             }
             else
             {
@@ -477,11 +487,13 @@ public class GameSparksController : MonoBehaviour
                     userProgressData = Json.Deserialize(gsData.JSON) as Dictionary<string, object>;
                     Dictionary<string, object> temp = new Dictionary<string, object>();
                     temp.Add(id, userProgressData);
-                    onComplete(true, userProgressData);
+                    if(onComplete != null)
+                        onComplete(true, userProgressData);
                 }
                 else
                 {
-                    onComplete(true, new Dictionary<string, object>());
+                    if(onComplete != null)
+                        onComplete(true, new Dictionary<string, object>());
                 }
             }
         });
@@ -545,7 +557,8 @@ public class GameSparksController : MonoBehaviour
             if(response.HasErrors)
             {
                 Debug.Log("Error loading fixedquery");
-                onComplete(false, null);
+                if(onComplete != null)
+                    onComplete(false, null);
             }
             else
             {
@@ -564,11 +577,13 @@ public class GameSparksController : MonoBehaviour
                     }
                     Dictionary<string, object> finalResult = new Dictionary<string, object>();
                     finalResult.Add(id, userProgressData);
-                    onComplete(true, userProgressData);
+                    if(onComplete != null)
+                        onComplete(true, userProgressData);
                 }
                 else
                 {
-                    onComplete(true, new Dictionary<string, object>());
+                    if(onComplete != null)
+                        onComplete(true, new Dictionary<string, object>());
                 }
             }
         });
@@ -580,7 +595,8 @@ public class GameSparksController : MonoBehaviour
             if(response.HasErrors)
             {
                 Debug.Log("Error loading fixedquery");
-                onComplete(false, null);
+                if(onComplete != null)
+                    onComplete(false, null);
             }
             else
             {
@@ -595,11 +611,13 @@ public class GameSparksController : MonoBehaviour
                         allData.Add(tempdata);
                     }
                    
-                    onComplete(true, allData);
+                    if(onComplete != null)
+                        onComplete(true, allData);
                 }
                 else
                 {
-                    onComplete(true, new List<Dictionary<string, object>>());
+                    if(onComplete != null)
+                        onComplete(true, new List<Dictionary<string, object>>());
                 }
             }
         });
@@ -646,7 +664,8 @@ public class GameSparksController : MonoBehaviour
             if (response.HasErrors)
             {
                 Debug.Log("Get friend list error!");
-                oncomplete(false, 0);
+                if(oncomplete != null)
+                    oncomplete(false, 0);
             }
             else
             {
@@ -661,7 +680,8 @@ public class GameSparksController : MonoBehaviour
                     }
                 }
                 Debug.Log("Current FriendList: " + counter);
-                oncomplete(true, counter);
+                if(oncomplete != null)
+                    oncomplete(true, counter);
             }
         });
     }
@@ -992,7 +1012,8 @@ public class GameSparksController : MonoBehaviour
             if(response.HasErrors)
             {
                 Debug.Log("Error getting FB ID");
-                onComplete(false, string.Empty);
+                if(onComplete != null)
+                    onComplete(false, string.Empty);
             }
             else
             {
@@ -1001,11 +1022,13 @@ public class GameSparksController : MonoBehaviour
                 string fbPlayerID = data.GetString("FbID");
                 if(!string.IsNullOrEmpty(fbPlayerID))
                 {
-                    onComplete(true, fbPlayerID);
+                    if(onComplete != null)
+                        onComplete(true, fbPlayerID);
                 }
                 else
                 {
-                    onComplete(true, string.Empty);
+                    if(onComplete != null)
+                        onComplete(true, string.Empty);
                 }
             }
         });

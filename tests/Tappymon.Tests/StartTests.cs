@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Facebook.Unity;
 using GameSparks.StandIn;
@@ -100,6 +101,44 @@ public class StartTests : GameTest
 		Assert.Equal(3, MonsterManager.Instance.GetMonsterList().Count);
 		Assert.Equal("True", Server.Data[PlayerPrefsManager.KEY_IS_ACTIVE]);
 		Assert.True(Server.Data.ContainsKey(PlayerPrefsManager.KEY_LAST_LOGIN));
+	}
+
+	[Fact]
+	public void ALoginWhoseAccountDetailsFailIsAFailureAndTheNextTapLogsIn()
+	{
+		OpenTitle();
+		GameSparksServer.FailingRequest = "AccountDetailsRequest";
+		Host.Click(LoginUI.GuestLogin.gameObject);
+		Assert.NotEqual("New Player Login", Dialog.messageText.text);
+		Assert.False(LoginUI.loadingScreen.activeSelf);
+		bool? named = null;
+		GameSparksManager.Instance.GetComponent<GameSparksController>().DeviceAuthenticationLogin("Ann", (ok, response) => named = ok);
+		Assert.False(named);
+
+		GameSparksServer.FailingRequest = null;
+		Answer();
+		Host.Click(LoginUI.GuestLogin.gameObject);
+		Assert.Equal("New Player Login", Dialog.messageText.text);
+	}
+
+	[Fact]
+	public void ServerRequestsNeedNoCallback()
+	{
+		var gs = GameSparksManager.Instance.GetComponent<GameSparksController>();
+		gs.DeviceAuthenticationLogin("Ann");
+		gs.DeviceAuthenticationLogin();
+		string me = Server.Id;
+		foreach (bool offline in new[] { false, true })
+		{
+			GameSparksServer.Offline = offline;
+			gs.GetSpecificDataQuery(new List<string> { "giftedList" });
+			gs.GetSpecificFriendDataQuery(me, new List<string> { "giftedList" });
+			gs.GetFixedFriendDataQuery(me);
+			gs.GetFixedFriendDataQuery(new List<string> { me });
+			gs.GetGSFriendListCount(me);
+			gs.GetFBIdFromGS(me);
+		}
+		gs.DeviceAuthenticationLogin();
 	}
 
 	[Fact]
