@@ -81,8 +81,13 @@ public class GameSparksController : MonoBehaviour
         ProgressPartialUpdate("FBLoggedIn", value.ToString(), (_success) => 
         {
             if(_success == false)
-                FBLoggedInOnline(value);
+                StartCoroutine(RetryFBLoggedInOnline(3, value));
         });
+    }
+    private IEnumerator RetryFBLoggedInOnline(float delay, bool value)
+    {
+        yield return new WaitForSeconds(delay);
+        FBLoggedInOnline(value);
     }
     public string FBid
     {

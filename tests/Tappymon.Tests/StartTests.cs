@@ -142,6 +142,20 @@ public class StartTests : GameTest
 	}
 
 	[Fact]
+	public void AFailedFacebookFlagIsSentAgainSecondsLaterNotAtOnce()
+	{
+		NewPlayer();
+		Assert.Equal("False", Server.FBLoggedIn);
+		GameSparksServer.Offline = true;
+		GameSparksManager.Instance.GetComponent<GameSparksController>().FBLoggedInOnline(true);
+		GameSparksServer.Offline = false;
+		Host.RunSeconds(2.5f);
+		Assert.Equal("False", Server.FBLoggedIn);
+		Host.RunSeconds(0.6f);
+		Assert.Equal("True", Server.FBLoggedIn);
+	}
+
+	[Fact]
 	public void FacebookLoginOfANewAccountStartsTheTutorial()
 	{
 		FacebookStandIn.Account = new FacebookAccount { Id = "fb-ann", Name = "Ann", Email = "ann@example.com" };
