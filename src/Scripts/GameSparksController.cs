@@ -547,11 +547,18 @@ public class GameSparksController : MonoBehaviour
             {
                 Debug.Log("Query data success");
                 GSData gsData = response.ScriptData.GetGSData("player_Data");
-                Dictionary<string, object> userProgressData = Json.Deserialize(gsData.JSON) as Dictionary<string, object>;
+                if(gsData != null)
+                {
+                    Dictionary<string, object> userProgressData = Json.Deserialize(gsData.JSON) as Dictionary<string, object>;
 
-                Dictionary<string, object> data = userProgressData["data"] as Dictionary<string, object>;
+                    Dictionary<string, object> data = userProgressData["data"] as Dictionary<string, object>;
 
-                onComplete(true, data);
+                    onComplete(true, data);
+                }
+                else
+                {
+                    onComplete(true, new Dictionary<string, object>());
+                }
             }
         });
     }
@@ -647,7 +654,7 @@ public class GameSparksController : MonoBehaviour
                     {
                         PlayerData tempData = new PlayerData();
                         tempData.playerGameSparkID = item.Id;
-                        if (item.ExternalIds.GetString("FB") != null)
+                        if (item.ExternalIds != null && item.ExternalIds.GetString("FB") != null)
                         {
                             tempData.playerExternal_id = item.ExternalIds.GetString("FB");
                         }

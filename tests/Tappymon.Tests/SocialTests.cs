@@ -227,6 +227,50 @@ public class SocialTests : GameTest
 	}
 
 	[Fact]
+	public void FriendsWithNoDocumentOnTheServerLeaveNoTabOrMailLoading()
+	{
+		string bob = SignIn(Bob), cat = SignIn(Cat), ann = SignIn(Ann);
+		SignIn(Bob);
+		GameSparksManager.Instance.SendMessageToFriends(new List<string> { ann });
+		SignIn(Ann);
+		GameSparksServer.FindPlayer(ann).Friends.Add(bob);
+		GameSparksServer.FindPlayer(bob).Friends.Add(ann);
+		GameSparksServer.FindPlayer(bob).NoDocument = true;
+		GameSparksServer.FindPlayer(cat).NoDocument = true;
+		Dictionary<string, object> data = null;
+		GameSparksManager.Instance.GetAllFriendData(bob, d => data = d);
+		Assert.Empty(data);
+
+		FriendListView view = OpenFriends();
+		Host.RunFrames(2);
+		Assert.Equal("Friends: 1/30", view.currentFriendsCount.text);
+		Assert.False(LoginUI.loadingScreen.activeSelf);
+		NextTab(view);
+		Assert.Equal("Facebook", view.titleText.text);
+		Assert.False(LoginUI.loadingScreen.activeSelf);
+		NextTab(view);
+		Assert.Equal("TappyFans", view.titleText.text);
+		Assert.False(LoginUI.loadingScreen.activeSelf);
+		ShowMail(OpenMail());
+		Assert.False(LoginUI.loadingScreen.activeSelf);
+	}
+
+	[Fact]
+	public void AFriendWithNoLinkedAccountIsListed()
+	{
+		GameSparksServer.DeviceId = "device-dan";
+		new GameSparks.Api.Requests.DeviceAuthenticationRequest().Send(null);
+		string dan = GameSparksServer.CurrentPlayerId, ann = SignIn(Ann);
+		GameSparksServer.FindPlayer(ann).Friends.Add(dan);
+		GameSparksServer.FindPlayer(dan).Friends.Add(ann);
+		GameSparksServer.OmitEmptyExternalIds = true;
+		FriendListView view = OpenFriends();
+		Host.RunFrames(2);
+		Assert.Equal("Friends: 1/30", view.currentFriendsCount.text);
+		Assert.Null(Assert.Single(GameSparksManager.Instance.FriendsList).playerExternal_id);
+	}
+
+	[Fact]
 	public void RemovingAFriendEndsTheFriendshipOnBothSides()
 	{
 		string bob = SignIn(Bob), ann = SignIn(Ann);

@@ -153,9 +153,9 @@ public class MailboxController : MonoBehaviour {
                     }
                 }
             }
-
-            if (onComplete != null) onComplete();
         }
+
+        if (onComplete != null) onComplete();
     }
 
 }

@@ -241,9 +241,9 @@ public class FriendListController : MonoBehaviour
                 }
                
             }
-            if (onComplete != null)
-                onComplete();
         }
+        if (onComplete != null)
+            onComplete();
       
     }
 
@@ -315,9 +315,9 @@ public class FriendListController : MonoBehaviour
 
                 }
             }
-            if (onComplete != null)
-                onComplete();
         }
+        if (onComplete != null)
+            onComplete();
     }
 
     public void FindRandomPlayer()
@@ -445,9 +445,9 @@ public class FriendListController : MonoBehaviour
                
                 
             }
-            if (onComplete != null)
-                onComplete();
         }
+        if (onComplete != null)
+            onComplete();
 
     }
 
