@@ -213,6 +213,8 @@ public class MailboxView : MonoBehaviour {
 
 		msgBox.DissmissMessage (()=>{
 			GameSparksManager.Instance.DismissMessageRequest(msgBox.MessageID, ()=>{
+				ClearMailContainer();
+				EnableScrollRect(true);
 				Destroy(friendMsg.gameObject);
 			});
 		});
