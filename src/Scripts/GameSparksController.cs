@@ -81,8 +81,13 @@ public class GameSparksController : MonoBehaviour
         ProgressPartialUpdate("FBLoggedIn", value.ToString(), (_success) => 
         {
             if(_success == false)
-                FBLoggedInOnline(value);
+                StartCoroutine(RetryFBLoggedInOnline(3, value));
         });
+    }
+    private IEnumerator RetryFBLoggedInOnline(float delay, bool value)
+    {
+        yield return new WaitForSeconds(delay);
+        FBLoggedInOnline(value);
     }
     public string FBid
     {
@@ -334,11 +339,13 @@ public class GameSparksController : MonoBehaviour
                     if(result)
                     {
                         custom_response.isNewPlayer = response.NewPlayer.Value;
-                        onComplete(true, custom_response);
+                        if(onComplete != null)
+                            onComplete(true, custom_response);
                     }
                     else
                     {
-                        onComplete(true, custom_response);
+                        if(onComplete != null)
+                            onComplete(false, custom_response);
                     }
                 });
                 
@@ -351,7 +358,8 @@ public class GameSparksController : MonoBehaviour
                 result = result.Remove(result.Length - 1);
                 result = result.Replace("\"", string.Empty);
                 custom_response.JSON = result;
-                onComplete(false, custom_response);
+                if(onComplete != null)
+                    onComplete(false, custom_response);
             }
         });
     }
@@ -370,11 +378,13 @@ public class GameSparksController : MonoBehaviour
                     if(result)
                     {
                         custom_response.isNewPlayer = response.NewPlayer.Value;
-                        onComplete(true, custom_response);
+                        if(onComplete != null)
+                            onComplete(true, custom_response);
                     }
                     else
                     {
-                        onComplete(true, custom_response);
+                        if(onComplete != null)
+                            onComplete(false, custom_response);
                     }
                 });
                 
@@ -387,7 +397,8 @@ public class GameSparksController : MonoBehaviour
                 result = result.Remove(result.Length - 1);
                 result = result.Replace("\"", string.Empty);
                 custom_response.JSON = result;
-                onComplete(false, custom_response);
+                if(onComplete != null)
+                    onComplete(false, custom_response);
             }
         });
     }
@@ -439,7 +450,8 @@ public class GameSparksController : MonoBehaviour
             if(response.HasErrors)
             {
                 Debug.Log("Error loading query");
-                onComplete(false, new Dictionary<string, object>());
+                if(onComplete != null)
+                    onComplete(false, new Dictionary<string, object>());
             }
             else
             {
@@ -449,11 +461,13 @@ public class GameSparksController : MonoBehaviour
                 if(gsData != null)
                 {
                     userProgressData = Json.Deserialize(gsData.JSON) as Dictionary<string, object>;
-                    onComplete(true, userProgressData);
+                    if(onComplete != null)
+                        onComplete(true, userProgressData);
                 }
                 else
                 {
-                    onComplete(true, new Dictionary<string, object>());
+                    if(onComplete != null)
+                        onComplete(true, new Dictionary<string, object>());
                 }
             }
         });
@@ -465,7 +479,8 @@ public class GameSparksController : MonoBehaviour
             if(response.HasErrors)
             {
                 Debug.Log("Error loading query");
-                onComplete(false, null);
+                if(onComplete != null)
+                    onComplete(false, null);
             }
             else
             {
@@ -477,11 +492,13 @@ public class GameSparksController : MonoBehaviour
                     userProgressData = Json.Deserialize(gsData.JSON) as Dictionary<string, object>;
                     Dictionary<string, object> temp = new Dictionary<string, object>();
                     temp.Add(id, userProgressData);
-                    onComplete(true, userProgressData);
+                    if(onComplete != null)
+                        onComplete(true, userProgressData);
                 }
                 else
                 {
-                    onComplete(true, new Dictionary<string, object>());
+                    if(onComplete != null)
+                        onComplete(true, new Dictionary<string, object>());
                 }
             }
         });
@@ -530,11 +547,18 @@ public class GameSparksController : MonoBehaviour
             {
                 Debug.Log("Query data success");
                 GSData gsData = response.ScriptData.GetGSData("player_Data");
-                Dictionary<string, object> userProgressData = Json.Deserialize(gsData.JSON) as Dictionary<string, object>;
+                if(gsData != null)
+                {
+                    Dictionary<string, object> userProgressData = Json.Deserialize(gsData.JSON) as Dictionary<string, object>;
 
-                Dictionary<string, object> data = userProgressData["data"] as Dictionary<string, object>;
+                    Dictionary<string, object> data = userProgressData["data"] as Dictionary<string, object>;
 
-                onComplete(true, data);
+                    onComplete(true, data);
+                }
+                else
+                {
+                    onComplete(true, new Dictionary<string, object>());
+                }
             }
         });
     }
@@ -545,7 +569,8 @@ public class GameSparksController : MonoBehaviour
             if(response.HasErrors)
             {
                 Debug.Log("Error loading fixedquery");
-                onComplete(false, null);
+                if(onComplete != null)
+                    onComplete(false, null);
             }
             else
             {
@@ -564,11 +589,13 @@ public class GameSparksController : MonoBehaviour
                     }
                     Dictionary<string, object> finalResult = new Dictionary<string, object>();
                     finalResult.Add(id, userProgressData);
-                    onComplete(true, userProgressData);
+                    if(onComplete != null)
+                        onComplete(true, userProgressData);
                 }
                 else
                 {
-                    onComplete(true, new Dictionary<string, object>());
+                    if(onComplete != null)
+                        onComplete(true, new Dictionary<string, object>());
                 }
             }
         });
@@ -580,7 +607,8 @@ public class GameSparksController : MonoBehaviour
             if(response.HasErrors)
             {
                 Debug.Log("Error loading fixedquery");
-                onComplete(false, null);
+                if(onComplete != null)
+                    onComplete(false, null);
             }
             else
             {
@@ -595,11 +623,13 @@ public class GameSparksController : MonoBehaviour
                         allData.Add(tempdata);
                     }
                    
-                    onComplete(true, allData);
+                    if(onComplete != null)
+                        onComplete(true, allData);
                 }
                 else
                 {
-                    onComplete(true, new List<Dictionary<string, object>>());
+                    if(onComplete != null)
+                        onComplete(true, new List<Dictionary<string, object>>());
                 }
             }
         });
@@ -624,7 +654,7 @@ public class GameSparksController : MonoBehaviour
                     {
                         PlayerData tempData = new PlayerData();
                         tempData.playerGameSparkID = item.Id;
-                        if (item.ExternalIds.GetString("FB") != null)
+                        if (item.ExternalIds != null && item.ExternalIds.GetString("FB") != null)
                         {
                             tempData.playerExternal_id = item.ExternalIds.GetString("FB");
                         }
@@ -646,7 +676,8 @@ public class GameSparksController : MonoBehaviour
             if (response.HasErrors)
             {
                 Debug.Log("Get friend list error!");
-                oncomplete(false, 0);
+                if(oncomplete != null)
+                    oncomplete(false, 0);
             }
             else
             {
@@ -661,7 +692,8 @@ public class GameSparksController : MonoBehaviour
                     }
                 }
                 Debug.Log("Current FriendList: " + counter);
-                oncomplete(true, counter);
+                if(oncomplete != null)
+                    oncomplete(true, counter);
             }
         });
     }
@@ -992,7 +1024,8 @@ public class GameSparksController : MonoBehaviour
             if(response.HasErrors)
             {
                 Debug.Log("Error getting FB ID");
-                onComplete(false, string.Empty);
+                if(onComplete != null)
+                    onComplete(false, string.Empty);
             }
             else
             {
@@ -1001,11 +1034,13 @@ public class GameSparksController : MonoBehaviour
                 string fbPlayerID = data.GetString("FbID");
                 if(!string.IsNullOrEmpty(fbPlayerID))
                 {
-                    onComplete(true, fbPlayerID);
+                    if(onComplete != null)
+                        onComplete(true, fbPlayerID);
                 }
                 else
                 {
-                    onComplete(true, string.Empty);
+                    if(onComplete != null)
+                        onComplete(true, string.Empty);
                 }
             }
         });

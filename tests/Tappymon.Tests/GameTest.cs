@@ -43,6 +43,7 @@ public abstract class GameTest
 				.Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => Copy(f.GetValue(null)));
 		}
 		foreach (var pair in initialStatics) pair.Key.SetValue(null, Copy(pair.Value));
+		PlayerPrefsManager.ClearAllData(); // the starter monsters are made anew, stamped with this test's time
 		TutorialManager.TutorialProgress = PlayerPrefsManager.GetTutorialProgress();
 		UserData.Instance.UserDataRefresh();
 		MonsterManager.Instance.MonsterManagerRefresh();

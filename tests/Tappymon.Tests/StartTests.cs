@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Facebook.Unity;
 using GameSparks.StandIn;
@@ -130,6 +131,58 @@ public class StartTests : GameTest
 		AfterLoading("MainMonScene");
 		Assert.Null(MonsterManager.Instance.GetActiveMonsters()[1]);
 		Assert.DoesNotContain(removed.MonsterId, MonsterManager.Instance.GetMonsterList().Select(m => m.MonsterId));
+	}
+
+	[Fact]
+	public void ALoginWhoseAccountDetailsFailIsAFailureAndTheNextTapLogsIn()
+	{
+		OpenTitle();
+		GameSparksServer.FailingRequest = "AccountDetailsRequest";
+		Host.Click(LoginUI.GuestLogin.gameObject);
+		Assert.NotEqual("New Player Login", Dialog.messageText.text);
+		Assert.False(LoginUI.loadingScreen.activeSelf);
+		bool? named = null;
+		GameSparksManager.Instance.GetComponent<GameSparksController>().DeviceAuthenticationLogin("Ann", (ok, response) => named = ok);
+		Assert.False(named);
+
+		GameSparksServer.FailingRequest = null;
+		Answer();
+		Host.Click(LoginUI.GuestLogin.gameObject);
+		Assert.Equal("New Player Login", Dialog.messageText.text);
+	}
+
+	[Fact]
+	public void ServerRequestsNeedNoCallback()
+	{
+		var gs = GameSparksManager.Instance.GetComponent<GameSparksController>();
+		gs.DeviceAuthenticationLogin("Ann");
+		gs.DeviceAuthenticationLogin();
+		string me = Server.Id;
+		foreach (bool offline in new[] { false, true })
+		{
+			GameSparksServer.Offline = offline;
+			gs.GetSpecificDataQuery(new List<string> { "giftedList" });
+			gs.GetSpecificFriendDataQuery(me, new List<string> { "giftedList" });
+			gs.GetFixedFriendDataQuery(me);
+			gs.GetFixedFriendDataQuery(new List<string> { me });
+			gs.GetGSFriendListCount(me);
+			gs.GetFBIdFromGS(me);
+		}
+		gs.DeviceAuthenticationLogin();
+	}
+
+	[Fact]
+	public void AFailedFacebookFlagIsSentAgainSecondsLaterNotAtOnce()
+	{
+		NewPlayer();
+		Assert.Equal("False", Server.FBLoggedIn);
+		GameSparksServer.Offline = true;
+		GameSparksManager.Instance.GetComponent<GameSparksController>().FBLoggedInOnline(true);
+		GameSparksServer.Offline = false;
+		Host.RunSeconds(2.5f);
+		Assert.Equal("False", Server.FBLoggedIn);
+		Host.RunSeconds(0.6f);
+		Assert.Equal("True", Server.FBLoggedIn);
 	}
 
 	[Fact]
