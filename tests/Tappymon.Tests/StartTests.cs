@@ -66,14 +66,18 @@ public class StartTests : GameTest
 	}
 
 	[Fact]
-	public void OldSaveWithAnEmptyMonsterListIsReadAndUploaded()
+	public void OldSaveWithAnEmptyMonsterListIsReadAndUploadedOnceTheServerAnswers()
 	{
 		PlayerPrefs.SetString(PlayerPrefsManager.KEY_VERSION, "0.8.5");
 		PlayerPrefs.SetString(PlayerPrefsManager.KEY_MONIDLIST, "");
 		Assert.Empty(PlayerPrefsManagerBackup.GetMonsterList());
 
 		OpenTitle();
+		GameSparksServer.Offline = true;
 		Answer();
+		GameSparksServer.Offline = false;
+		Assert.Null(Dialog);
+		Host.RunSeconds(3.1f);
 		Assert.Equal("Convert Successful", Dialog.messageText.text);
 		Assert.Equal("", Server.Data[PlayerPrefsManager.KEY_MONIDLIST]);
 	}

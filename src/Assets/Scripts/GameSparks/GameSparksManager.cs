@@ -271,7 +271,7 @@ public class GameSparksManager : MonoBehaviour {
             }
             else {
                 ShowLoadingScreen(false);
-                ConvertToOnline(_onComplete);
+                StartCoroutine(RetryAfter(3, () => ConvertToOnline(_onComplete)));
             }
         });
     }
@@ -292,6 +292,11 @@ public class GameSparksManager : MonoBehaviour {
     IEnumerator RetryGetGameVersion(float delay, Action<string> onComplete) {
         yield return new WaitForSeconds(delay);
         GetGameVersion(onComplete);
+    }
+
+    IEnumerator RetryAfter(float delay, Action retry) {
+        yield return new WaitForSeconds(delay);
+        retry();
     }
     #endregion
 
@@ -517,7 +522,7 @@ public class GameSparksManager : MonoBehaviour {
                 PlayerPrefsManager.SaveModifiedData(null, true);
             }
             else {
-                RevertBackToGuestLogin();
+                StartCoroutine(RetryAfter(3, RevertBackToGuestLogin));
             }
         });
     }
