@@ -521,7 +521,7 @@ public class SoundManager : MonoBehaviour
     #endregion
 
 		#region Background music play
-		public void PlayBGM0(string BGMName, float volume = 0f)
+		public void PlayBGM(string BGMName, float volume = 0f)
 		{
 			if (BGMName != currentBGM)
 			{
@@ -531,27 +531,27 @@ public class SoundManager : MonoBehaviour
 		}
 		public void PlayTitleMusic()
 		{
-			PlayBGM0(BGM_TITLE, 0.7f);
+			PlayBGM(BGM_TITLE, 0.7f);
 		}
 		public void PlayMainMusic()
 		{
-			PlayBGM0(BGM_MAIN, 0.5f);
+			PlayBGM(BGM_MAIN, 0.5f);
 		}
 		public void PlayStoreMusic()
 		{
-			PlayBGM0(BGM_STORE, 0.6f);
+			PlayBGM(BGM_STORE, 0.6f);
 		}
 		public void PlayBattleMusic()
 		{
-			PlayBGM0(BGM_BATTLE, 0.65f);
+			PlayBGM(BGM_BATTLE, 0.65f);
 		}
     public void PlayWinMusic()
     {
-      PlayBGM0(BGM_WIN, 0.7f);
+      PlayBGM(BGM_WIN, 0.7f);
     }
     public void PlayLoseMusic()
     {
-      PlayBGM0(BGM_LOSE, 0.65f);
+      PlayBGM(BGM_LOSE, 0.65f);
     }
     #endregion
 
