@@ -210,11 +210,11 @@ public class SoundManager : MonoBehaviour
                 AddChannel(channel);
             }
             AudioSource source = channelAudioSource[channel];
-            foreach (FadeOutAudioSourceCoroutine reroutine in fadeOutCoroutineList)
+            foreach (FadeOutAudioSourceCoroutine fadeOutCoroutine in fadeOutCoroutineList)
             {
-                if (reroutine.TargetAudioSource == source)
+                if (fadeOutCoroutine.TargetAudioSource == source)
                 {
-                    reroutine.Stop();
+                    fadeOutCoroutine.Stop();
                 }
             }
 
