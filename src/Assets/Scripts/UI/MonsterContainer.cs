@@ -32,7 +32,7 @@ public class MonsterContainer : MonoBehaviour, IDragHandler, IEndDragHandler, IB
         if (!string.IsNullOrEmpty(monster.MonsterPath))
         {
             RectTransform resource = Resources.Load<RectTransform>(monster.MonsterPath);
-            myMonster = (RectTransform)Instantiate(resource);
+            myMonster = Instantiate(resource);
             myMonster.SetParent(myMonsterContainer, false);
 
             if (myMonster.GetComponent<Image>())
@@ -54,7 +54,7 @@ public class MonsterContainer : MonoBehaviour, IDragHandler, IEndDragHandler, IB
 
     public void OnBeginDrag(PointerEventData e) {
         if (enableDrag) {
-			tempMonster = (RectTransform)GameObject.Instantiate(myMonsterContainer);
+			tempMonster = GameObject.Instantiate(myMonsterContainer);
 			tempMonster.SetParent(GameObject.Find("Canvas").transform,false);
 			CanvasGroup canvasGroup = tempMonster.GetComponent<CanvasGroup>();
 			canvasGroup.alpha = 0.5f;
