@@ -308,7 +308,7 @@ namespace UISystem
 		{
 			BackToStartingPosition();
 
-			LeanTween.move(uiSystemView.myRectTransform, uiSystemView.originPos, SetSpeed())
+			LeanTween.move(uiSystemView.myRectTransform, uiSystemView.originPos, GetTransitionTime())
 					.setEase(uiSystemView.movementType)
 					.setDelay(uiSystemView.delayTime)
 					.setOnComplete(OnComplete);
@@ -321,7 +321,7 @@ namespace UISystem
 		{
 			Vector2 value = GoToOutsidePosition();
 
-			LeanTween.move(uiSystemView.myRectTransform, value, SetSpeed())
+			LeanTween.move(uiSystemView.myRectTransform, value, GetTransitionTime())
 					.setEase(uiSystemView.movementType)
 					.setDelay(uiSystemView.delayTime)
 					.setOnComplete(OnComplete);
@@ -339,7 +339,7 @@ namespace UISystem
 							SetAlpha,
 							0f,
 							1f,
-							SetSpeed())
+							GetTransitionTime())
 							.setEase(uiSystemView.movementType)
 							.setDelay(uiSystemView.delayTime)
 							.setOnComplete(OnComplete);
@@ -355,7 +355,7 @@ namespace UISystem
 							SetAlpha,
 							1f,
 							0f,
-							SetSpeed())
+							GetTransitionTime())
 							.setEase(uiSystemView.movementType)
 							.setDelay(uiSystemView.delayTime)
 							.setOnComplete(OnComplete);
@@ -369,7 +369,7 @@ namespace UISystem
 		/// </summary>
 		void PopIn()
 		{
-			LeanTween.scale(gameObject, new Vector2(1, 1), SetSpeed())
+			LeanTween.scale(gameObject, new Vector2(1, 1), GetTransitionTime())
 							.setEase(uiSystemView.movementType)
 							.setDelay(uiSystemView.delayTime)
 							.setOnComplete(OnComplete);
@@ -383,7 +383,7 @@ namespace UISystem
 		{
 			Vector2 value = PopOutValue();
 
-			LeanTween.scale(gameObject, value, SetSpeed())
+			LeanTween.scale(gameObject, value, GetTransitionTime())
 							.setEase(uiSystemView.movementType)
 							.setDelay(uiSystemView.delayTime)
 							.setOnComplete(OnComplete);
@@ -396,7 +396,7 @@ namespace UISystem
 		/// </summary>
 		void FlipIn()
 		{
-			LeanTween.rotateAround(gameObject, Vector3.up, 360f, SetSpeed())
+			LeanTween.rotateAround(gameObject, Vector3.up, 360f, GetTransitionTime())
 							.setEase(uiSystemView.movementType)
 							.setDelay(uiSystemView.delayTime)
 							.setOnComplete(OnComplete);
@@ -407,7 +407,7 @@ namespace UISystem
 		/// </summary>
 		void FlipOut()
 		{
-			LeanTween.rotateAround(gameObject, Vector3.up, 360f, SetSpeed())
+			LeanTween.rotateAround(gameObject, Vector3.up, 360f, GetTransitionTime())
 							.setEase(uiSystemView.movementType)
 							.setDelay(uiSystemView.delayTime)
 							.setOnComplete(OnComplete);
@@ -445,8 +445,8 @@ namespace UISystem
 		/// <summary>
 		/// This handles the time for the tween to be processed
 		/// </summary>
-		/// <returns>The speed.</returns>
-		float SetSpeed()
+		/// <returns>The time of the tween, in seconds.</returns>
+		float GetTransitionTime()
 		{
 			float time = 0;
 
