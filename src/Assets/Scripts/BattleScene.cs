@@ -93,7 +93,7 @@ public class BattleScene : MonoBehaviour
 		InitDungeonInfoPanel();
 		itemEarnedList = new List<Item>();
 
-		if(TutorialManager.TutorialProgress != -1) {
+		if(TutorialManager.TutorialProgress != (int)TutorialState.TUTORIAL_DONE) {
 			StartBattle();
 		}
 		else {
@@ -635,11 +635,11 @@ public class BattleScene : MonoBehaviour
 		isBattleStarted = false;
 		timeSpent = Time.time - gameStartTime;
 
-		if(TutorialManager.TutorialProgress != -1) {
-			if(TutorialManager.TutorialProgress == 37) {
+		if(TutorialManager.TutorialProgress != (int)TutorialState.TUTORIAL_DONE) {
+			if(TutorialManager.TutorialProgress == (int)TutorialState.TUTORIAL_ATTACK5) {
 				Invoke("BackToMainTutorial", 2f);
 			}
-			else if(TutorialManager.TutorialProgress == 78) {
+			else if(TutorialManager.TutorialProgress == (int)TutorialState.TUTORIAL_ATTACK5_2) {
 				if(isWin) {
 					Invoke("BackToMainTutorial", 2);
 				}
@@ -1300,7 +1300,7 @@ public class BattleScene : MonoBehaviour
 
 	void HandleBackButton()
 	{
-		if(TutorialManager.TutorialProgress != -1) {
+		if(TutorialManager.TutorialProgress != (int)TutorialState.TUTORIAL_DONE) {
 			return;
 		}
 

@@ -184,7 +184,7 @@ public class WorldMap : MonoBehaviour {
 	}
 
 	private void HandleBackButton () {
-		if (TutorialManager.TutorialProgress != -1) { // with tutorial
+		if (TutorialManager.TutorialProgress != (int)TutorialState.TUTORIAL_DONE) { // with tutorial
 			return;
 		}
 		if (Input.GetKeyDown(KeyCode.Escape)) {
