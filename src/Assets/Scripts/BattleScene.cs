@@ -171,7 +171,7 @@ public class BattleScene : MonoBehaviour
 
 	void InitMonsters()
 	{
-		monsterCount = 3;
+		monsterCount = MonsterManager.ACTIVE_MONSTER_COUNT;
 		myMonsters = new BattleMonster[monsterCount];
 
 		Monster[] playerMonsters = null;

@@ -104,7 +104,7 @@ public class TutorialBattle : MonoBehaviour
                 numDead++;
             }
         }
-        if (numDead >= 3)
+        if (numDead >= MonsterManager.ACTIVE_MONSTER_COUNT)
         {
             NextProgress();
         }
@@ -226,7 +226,7 @@ public class TutorialBattle : MonoBehaviour
 
         Monster[] monsterDataList = MonsterManager.Instance.GetActiveMonsters();
         BattleMonster[] battleMonsterList = battleScene.GetMyMonsters();
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < MonsterManager.ACTIVE_MONSTER_COUNT; i++)
         {
             BattleMonster battleMonster = battleMonsterList[i];
             GameObject newMon = Object.Instantiate(battleMonster.gameObject) as GameObject;
