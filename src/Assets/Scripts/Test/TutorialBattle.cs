@@ -186,7 +186,7 @@ public class TutorialBattle : MonoBehaviour
         goEnemyPanel.SetActive(true);
         txtTutorialMessage.text = "Look out! It's the enemy!";
 
-        GameObject opp = Object.Instantiate(goOppContainer) as GameObject;
+        GameObject opp = Object.Instantiate(goOppContainer);
         opp.transform.SetParent(goMonPanel.transform, false);
     }
 
@@ -229,7 +229,7 @@ public class TutorialBattle : MonoBehaviour
         for (int i = 0; i < MonsterManager.ACTIVE_MONSTER_COUNT; i++)
         {
             BattleMonster battleMonster = battleMonsterList[i];
-            GameObject newMon = Object.Instantiate(battleMonster.gameObject) as GameObject;
+            GameObject newMon = Object.Instantiate(battleMonster.gameObject);
             BattleMonster newBattleMon = newMon.GetComponent<BattleMonster>();
             newBattleMon.Init(battleMonster.MaxHp, battleMonster.Attack, battleMonster.Defense, battleMonster.ElementType, battleMonster.Skill);
             newBattleMon.CurrentHp = battleMonster.CurrentHp;
