@@ -25,7 +25,7 @@ public class TutorialMonsterInventory : MonoBehaviour
 	public Vector3 handOriginalPos;
 	public RectTransform goPartyTutorial_Hold;
 	public RectTransform goPartyTutorial_Release;
-	private Vector3 tempDistance;
+	private Vector3 handMoveOffset;
 
 	private MonsterInventoryManager monsterInventoryManager;
 	
@@ -249,16 +249,16 @@ public class TutorialMonsterInventory : MonoBehaviour
 		monsterInventoryManager.GetContainerByNumber(1).GetComponent<Button>().interactable = false;
 
 		handOriginalPos = goHandTutorial.position;
-		tempDistance = goPartyTutorial_Release.position - goPartyTutorial_Hold.position;
+		handMoveOffset = goPartyTutorial_Release.position - goPartyTutorial_Hold.position;
 
 		PlayHandAnimation();
 	}
 
 	private void PlayHandAnimation()
 	{
-		Vector3 goTempPos = handOriginalPos + tempDistance;
+		Vector3 handTargetPos = handOriginalPos + handMoveOffset;
 		goHandTutorial.position = handOriginalPos;
-		LeanTween.move(goHandTutorial.gameObject , goTempPos, 1.0f).setOnComplete(HandAnimationComplete).setDelay(0.5f).setEase(LeanTweenType.easeInOutCirc);
+		LeanTween.move(goHandTutorial.gameObject , handTargetPos, 1.0f).setOnComplete(HandAnimationComplete).setDelay(0.5f).setEase(LeanTweenType.easeInOutCirc);
 	}
 
 	private void HandAnimationComplete()
