@@ -51,8 +51,8 @@ public class TutorialMainScene : MonoBehaviour
             case Element.Earth: elementIndex = 2; break;
             case Element.Water: elementIndex = 3; break;
         }
-        Transform fire = goEvolveElementGroup.transform.GetChild(elementIndex);
-        fire.GetComponent<Toggle>().isOn = true;
+        Transform elementToggle = goEvolveElementGroup.transform.GetChild(elementIndex);
+        elementToggle.GetComponent<Toggle>().isOn = true;
     }
     #endregion
 
