@@ -125,13 +125,13 @@ public class ResultLoseDialog : MonoBehaviour {
 		{
 			if (expEarned > 0)
 			{
-				double time = expPerSecond * Time.deltaTime;
+				double expStep = expPerSecond * Time.deltaTime;
 				
-				if (expEarned-time<0)
-					time = expEarned;
+				if (expEarned-expStep<0)
+					expStep = expEarned;
 
-				expEarned -= time;
-				currentExp += time;
+				expEarned -= expStep;
+				currentExp += expStep;
 
 				if (currentExp >= maxExp) 
 				{
