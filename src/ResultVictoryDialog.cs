@@ -232,16 +232,16 @@ public class ResultVictoryDialog : MonoBehaviour {
 
 	List<Item> RemoveDuplicateItems(List<Item> items)
 	{
-		List<Item> x = new List<Item>();
+		List<Item> mergedItems = new List<Item>();
 		foreach(Item item in items) {
-			if (x.Exists(r => r.itemType == item.itemType)) {
-				x.Find(r => r.itemType == item.itemType).amount += item.amount;
+			if (mergedItems.Exists(r => r.itemType == item.itemType)) {
+				mergedItems.Find(r => r.itemType == item.itemType).amount += item.amount;
 			}
 			else {
-				x.Add(new Item(item.typeId, item.amount));
+				mergedItems.Add(new Item(item.typeId, item.amount));
 			}
 		}
-		return x;
+		return mergedItems;
 	}
 
 	private string FormatTime(float time)
