@@ -104,7 +104,7 @@ public class TutorialBattle : MonoBehaviour
                 numDead++;
             }
         }
-        if (numDead >= 3)
+        if (numDead >= MonsterManager.ACTIVE_MONSTER_COUNT)
         {
             NextProgress();
         }
@@ -186,7 +186,7 @@ public class TutorialBattle : MonoBehaviour
         goEnemyPanel.SetActive(true);
         txtTutorialMessage.text = "Look out! It's the enemy!";
 
-        GameObject opp = Object.Instantiate(goOppContainer) as GameObject;
+        GameObject opp = Object.Instantiate(goOppContainer);
         opp.transform.SetParent(goMonPanel.transform, false);
     }
 
@@ -226,10 +226,10 @@ public class TutorialBattle : MonoBehaviour
 
         Monster[] monsterDataList = MonsterManager.Instance.GetActiveMonsters();
         BattleMonster[] battleMonsterList = battleScene.GetMyMonsters();
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < MonsterManager.ACTIVE_MONSTER_COUNT; i++)
         {
             BattleMonster battleMonster = battleMonsterList[i];
-            GameObject newMon = Object.Instantiate(battleMonster.gameObject) as GameObject;
+            GameObject newMon = Object.Instantiate(battleMonster.gameObject);
             BattleMonster newBattleMon = newMon.GetComponent<BattleMonster>();
             newBattleMon.Init(battleMonster.MaxHp, battleMonster.Attack, battleMonster.Defense, battleMonster.ElementType, battleMonster.Skill);
             newBattleMon.CurrentHp = battleMonster.CurrentHp;
