@@ -260,10 +260,10 @@ public class MainMonScene : MonoBehaviour
     {
         activeMons = MonsterManager.Instance.GetActiveMonsters();
 
-        monObjs = new GameObject[3];
+        monObjs = new GameObject[MonsterManager.ACTIVE_MONSTER_COUNT];
 
         // bind monster to slot
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < MonsterManager.ACTIVE_MONSTER_COUNT; i++)
         {
             monObjs[i] = activeMonPanel.AddToSlot(activeMons[i], i);
         }
