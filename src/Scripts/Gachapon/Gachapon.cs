@@ -271,7 +271,7 @@ public class Gachapon : MonoBehaviour {
 	}
 
 	void HandleBackButton() {
-		if(TutorialManager.TutorialProgress != -1) {
+		if(TutorialManager.TutorialProgress != (int)TutorialState.TUTORIAL_DONE) {
 			return;
 		}
 

@@ -245,7 +245,7 @@ public class ItemInfo : MonoBehaviour {
 
 	private void HandleBackButton()
 	{
-		if (TutorialManager.TutorialProgress != -1)
+		if (TutorialManager.TutorialProgress != (int)TutorialState.TUTORIAL_DONE)
 			return;
 
 		if (Input.GetKeyDown(KeyCode.Escape))

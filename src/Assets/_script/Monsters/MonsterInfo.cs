@@ -371,7 +371,7 @@ public class MonsterInfo : MonoBehaviour
 
 	private void HandleBackButton()
 	{
-		if (TutorialManager.TutorialProgress != -1)
+		if (TutorialManager.TutorialProgress != (int)TutorialState.TUTORIAL_DONE)
 		{
 			return;
 		}

@@ -516,7 +516,7 @@ public class MainMonScene : MonoBehaviour
 
     void HandleBackButton()
     {
-        if (TutorialManager.TutorialProgress != -1)
+        if (TutorialManager.TutorialProgress != (int)TutorialState.TUTORIAL_DONE)
         {
             return;
         }
