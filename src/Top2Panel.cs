@@ -19,6 +19,6 @@ public class Top2Panel : MonoBehaviour
 		txtLevel.text = UserData.Instance.Level.ToString();
 		txtPlayerName.text = UserData.Instance.PlayerName;
 		txtExp.text = UserData.Instance.Exp.ToString();
-		barExp.Value = ((float)UserData.Instance.Exp / (float)UserData.Instance.MaxExp);
+		barExp.Value = ((float)UserData.Instance.Exp / UserData.Instance.MaxExp);
 	}
 }

@@ -141,7 +141,7 @@ public class ItemInventoryManager : MonoBehaviour {
 				ItemType tempItemType = itemContainer.GetItemType ();
 				int tempAmount = itemContainer.GetQuantity ();
 				Button btn = itemContainer.GetComponent<Button> ();
-                if ((bool)itemContainer.GetComponent<Button>()) {
+                if (itemContainer.GetComponent<Button>()) {
 					btn.onClick.AddListener (() => {
 						OpenItemInfo (tempItemType, tempAmount);
 					});

@@ -487,7 +487,7 @@ public class MainMonScene : MonoBehaviour
 
     void PlayFeedFoodEffect()
     {
-        GameObject currFood = GameObject.Instantiate(foodIconTemplate) as GameObject ;
+        GameObject currFood = GameObject.Instantiate(foodIconTemplate);
         currFood.transform.SetParent(FeedEffectContainer, false);
 
         PlayFloatImage(currFood);
