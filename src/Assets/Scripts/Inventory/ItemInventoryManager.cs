@@ -88,10 +88,10 @@ public class ItemInventoryManager : MonoBehaviour {
 		if (!isLoading) {
 			SoundManager.Instance.PlaySideButtonSound ();
 			currentTab += _tab;
-			if (currentTab > 2) {
-				currentTab = 1;
-			} else if (currentTab < 1) {
-				currentTab = 2;
+			if (currentTab > (int)InventoryType.Artifact) {
+				currentTab = (int)InventoryType.Material;
+			} else if (currentTab < (int)InventoryType.Material) {
+				currentTab = (int)InventoryType.Artifact;
 			}
 
 			ShowTab ();
