@@ -38,7 +38,7 @@ public class StaminaInfo : MonoBehaviour {
 
 	public void Activate()
 	{
-		isToggle = !isToggle;;
+		isToggle = !isToggle;
 		staminainfo.SetActive(isToggle);
 	}
 }
