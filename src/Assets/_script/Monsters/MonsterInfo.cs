@@ -117,14 +117,14 @@ public class MonsterInfo : MonoBehaviour
 		this.equipObj.SetActive(false);
 		if (!string.IsNullOrEmpty(this.monster.MonsterPath))
 		{
-			RectTransform rectTransform = Resources.Load<RectTransform>(this.monster.MonsterPath);
-			RectTransform rectTransform2 = UnityEngine.Object.Instantiate<RectTransform>(rectTransform);
-			rectTransform2.SetParent(this.info_myMonster, false);
-			if (rectTransform2.GetComponent<Image>())
+			RectTransform prefab = Resources.Load<RectTransform>(this.monster.MonsterPath);
+			RectTransform monsterRect = UnityEngine.Object.Instantiate<RectTransform>(prefab);
+			monsterRect.SetParent(this.info_myMonster, false);
+			if (monsterRect.GetComponent<Image>())
 			{
-				rectTransform2.GetComponent<Image>().SetNativeSize();
+				monsterRect.GetComponent<Image>().SetNativeSize();
 			}
-			this.myMonster = rectTransform2.gameObject;
+			this.myMonster = monsterRect.gameObject;
 		}
 		this.UpdateMonsterInfo();
 		this.UpdateMonsterStat();
