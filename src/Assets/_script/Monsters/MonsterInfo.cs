@@ -146,8 +146,7 @@ public class MonsterInfo : MonoBehaviour
 	{
 		SoundManager.Instance.PlayCloseButtonSound();
 		this.OnClose();
-		GameObject gameObject = this.myMonster;
-		UnityEngine.Object.Destroy(gameObject);
+		UnityEngine.Object.Destroy(this.myMonster);
 		this.myMonster = null;
 		this.dimBackground.SetActive(false);
 		this.infoObj.SetActive(false);
