@@ -237,10 +237,10 @@ public class MonsterInfo : MonoBehaviour
 			this.itemList = this.scrollRectManager.GetItemList();
 			for (int i = 0; i < this.itemList.Count; i++)
 			{
-				ItemContainer temp = null;
+				ItemContainer container = null;
 				if (this.itemList[i].GetComponent<ItemContainer>())
 				{
-					temp = this.itemList[i].GetComponent<ItemContainer>();
+					container = this.itemList[i].GetComponent<ItemContainer>();
 				}
 				else
 				{
@@ -248,25 +248,25 @@ public class MonsterInfo : MonoBehaviour
 				}
 				if (i == 0)
 				{
-					temp.InitNone();
-					Button component = temp.GetComponent<Button>();
-					if (temp.GetComponent<Button>())
+					container.InitNone();
+					Button button = container.GetComponent<Button>();
+					if (container.GetComponent<Button>())
 					{
-						component.onClick.AddListener(delegate()
+						button.onClick.AddListener(delegate()
 						{
-							this.SelectItem(temp);
+							this.SelectItem(container);
 						});
 					}
 				}
 				else
 				{
-					temp.InitItem(this.artifactList[i - 1].itemType, this.artifactList[i - 1].amount);
-					Button element = temp.GetComponent<Button>();
-					if (temp.GetComponent<Button>())
+					container.InitItem(this.artifactList[i - 1].itemType, this.artifactList[i - 1].amount);
+					Button button = container.GetComponent<Button>();
+					if (container.GetComponent<Button>())
 					{
-						element.onClick.AddListener(delegate()
+						button.onClick.AddListener(delegate()
 						{
-							this.SelectItem(temp);
+							this.SelectItem(container);
 						});
 					}
 				}
