@@ -89,10 +89,10 @@ public class MonsterInventoryManager : MonoBehaviour
 					});
 				}
 			}
-			Monster[] array = MonsterManager.Instance.GetActiveMonsters();
+			Monster[] activeMonsters = MonsterManager.Instance.GetActiveMonsters();
 			for (int j = 0; j < this.partyList.Count; j++)
 			{
-				this.partyList[j].Init(array[j]);
+				this.partyList[j].Init(activeMonsters[j]);
 			}
 			this.CheckMonsterInParty();
 		}
@@ -129,17 +129,17 @@ public class MonsterInventoryManager : MonoBehaviour
 
 	private void AssignMember(Monster _monster, int _slot)
 	{
-		Monster[] array = MonsterManager.Instance.GetActiveMonsters();
-		Monster monster = null;
-		int num = 0;
-		for (int i = 0; i < array.Length; i++)
+		Monster[] activeMonsters = MonsterManager.Instance.GetActiveMonsters();
+		Monster displacedMonster = null;
+		int oldSlot = 0;
+		for (int i = 0; i < activeMonsters.Length; i++)
 		{
-			if (array[i] == _monster)
+			if (activeMonsters[i] == _monster)
 			{
-				monster = array[_slot];
-				num = i;
-				this.partyList[num].Init(monster);
-				MonsterManager.Instance.SetActiveMonster(monster, num);
+				displacedMonster = activeMonsters[_slot];
+				oldSlot = i;
+				this.partyList[oldSlot].Init(displacedMonster);
+				MonsterManager.Instance.SetActiveMonster(displacedMonster, oldSlot);
 				break;
 			}
 		}
