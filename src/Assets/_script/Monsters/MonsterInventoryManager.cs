@@ -151,15 +151,15 @@ public class MonsterInventoryManager : MonoBehaviour
 
 	private void CheckMonsterInParty()
 	{
-		foreach (GameObject current in this.containerList)
+		foreach (GameObject containerObj in this.containerList)
 		{
-			MonsterContainer component = current.GetComponent<MonsterContainer>();
-			component.LeaveParty();
-			foreach (MonsterPartyView current2 in this.partyList)
+			MonsterContainer container = containerObj.GetComponent<MonsterContainer>();
+			container.LeaveParty();
+			foreach (MonsterPartyView partyView in this.partyList)
 			{
-				if (component.GetMonsterType() == current2.GetMonsterType())
+				if (container.GetMonsterType() == partyView.GetMonsterType())
 				{
-					component.JoinParty();
+					container.JoinParty();
 				}
 			}
 		}
