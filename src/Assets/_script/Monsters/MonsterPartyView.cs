@@ -23,9 +23,9 @@ public class MonsterPartyView : MonoBehaviour
 	{
 		if (this.myMonster != null)
 		{
-			GameObject gameObject = this.myMonster.gameObject;
+			GameObject oldMonster = this.myMonster.gameObject;
 			this.myMonster = null;
-			UnityEngine.Object.Destroy(gameObject);
+			UnityEngine.Object.Destroy(oldMonster);
 		}
 		this.monster = _monster;
 		this.myName.text = this.monster.MonsterName;
@@ -33,8 +33,8 @@ public class MonsterPartyView : MonoBehaviour
 		this.myElement.sprite = ElementHelper.GetElementIconSprite(this.monster.ElementType);
 		if (!string.IsNullOrEmpty(this.monster.MonsterPath))
 		{
-			RectTransform rectTransform = Resources.Load<RectTransform>(this.monster.MonsterPath);
-			this.myMonster = UnityEngine.Object.Instantiate<RectTransform>(rectTransform);
+			RectTransform prefab = Resources.Load<RectTransform>(this.monster.MonsterPath);
+			this.myMonster = UnityEngine.Object.Instantiate<RectTransform>(prefab);
 			this.myMonster.SetParent(this.myMonsterContainer, false);
 			if (this.myMonster.GetComponent<Image>())
 			{
