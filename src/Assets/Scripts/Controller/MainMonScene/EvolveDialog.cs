@@ -78,8 +78,8 @@ public class EvolveDialog : MonoBehaviour
         PlayerPrefsManager.SaveModifiedData(null, true);
 
         Destroy(targetMonObj);
-        GameObject prefab = Instantiate(Resources.Load(targetMonster.MonsterPath)) as GameObject;
-        prefab.transform.SetParent(trnEvolveMonContainer, false);
+        GameObject evolvedMonObj = Instantiate(Resources.Load(targetMonster.MonsterPath)) as GameObject;
+        evolvedMonObj.transform.SetParent(trnEvolveMonContainer, false);
 
         txtEvolveMonName.text = targetMonster.MonsterName;
         imgEvolveMonElement.sprite = ElementHelper.GetElementIconSprite(targetMonster.ElementType);
