@@ -106,16 +106,16 @@ public class Monster
         	if (this.monsterType != null) {
                 currentUpdateTime = ServerTimeCache.UtcNow;
             	float idleSeconds = (float)(currentUpdateTime - this.lastUpdateTime).TotalSeconds;
-            	float hungerDegenTimeDeltaTime = idleSeconds / GameConfig.instance.hungerDegenTime;
+            	float hungerLost = idleSeconds / GameConfig.instance.hungerDegenTime;
             
-            	if (hungerDegenTimeDeltaTime > this.hunger)
+            	if (hungerLost > this.hunger)
             	{
 	                idleSeconds = this.hunger * GameConfig.instance.hungerDegenTime;
 	                currentHunger = 0;
             	}
             	else
             	{
-                	currentHunger = this.hunger - hungerDegenTimeDeltaTime;
+                	currentHunger = this.hunger - hungerLost;
             	}
             
            	 	currentLevel = level;
