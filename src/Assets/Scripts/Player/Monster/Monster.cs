@@ -219,7 +219,7 @@ public class Monster
 
     public int MaxHunger { get { return this.monsterType != null ? this.monsterType.hunger : 0; } }
 
-    public int Hp { get { return monsterType != null ? (int)(monsterType.hp + (monsterType.hpPotential * ((float)(Level - monsterType.startingLevel)))) : 0; } }
+    public int Hp { get { return monsterType != null ? (int)(monsterType.hp + (monsterType.hpPotential * (Level - monsterType.startingLevel))) : 0; } }
 
     public float Attack { get { return monsterType != null ? monsterType.attack + (monsterType.attackPotential * (Level - monsterType.startingLevel)) : 0; } }
 
