@@ -84,10 +84,10 @@ public class ItemInventoryManager : MonoBehaviour {
 		itemInfo.AddCloseButton (CloseItemInfo);
 	}
 
-	private void SwitchTab(int _tab) {
+	private void SwitchTab(int _step) {
 		if (!isLoading) {
 			SoundManager.Instance.PlaySideButtonSound ();
-			currentTab += _tab;
+			currentTab += _step;
 			if (currentTab > (int)InventoryType.Artifact) {
 				currentTab = (int)InventoryType.Material;
 			} else if (currentTab < (int)InventoryType.Material) {
