@@ -84,14 +84,14 @@ public class ItemInventoryManager : MonoBehaviour {
 		itemInfo.AddCloseButton (CloseItemInfo);
 	}
 
-	private void SwitchTab(int _tab) {
+	private void SwitchTab(int _step) {
 		if (!isLoading) {
 			SoundManager.Instance.PlaySideButtonSound ();
-			currentTab += _tab;
-			if (currentTab > 2) {
-				currentTab = 1;
-			} else if (currentTab < 1) {
-				currentTab = 2;
+			currentTab += _step;
+			if (currentTab > (int)InventoryType.Artifact) {
+				currentTab = (int)InventoryType.Material;
+			} else if (currentTab < (int)InventoryType.Material) {
+				currentTab = (int)InventoryType.Artifact;
 			}
 
 			ShowTab ();
@@ -141,7 +141,7 @@ public class ItemInventoryManager : MonoBehaviour {
 				ItemType tempItemType = itemContainer.GetItemType ();
 				int tempAmount = itemContainer.GetQuantity ();
 				Button btn = itemContainer.GetComponent<Button> ();
-                if ((bool)itemContainer.GetComponent<Button>()) {
+                if (itemContainer.GetComponent<Button>()) {
 					btn.onClick.AddListener (() => {
 						OpenItemInfo (tempItemType, tempAmount);
 					});

@@ -117,14 +117,14 @@ public class MonsterInfo : MonoBehaviour
 		this.equipObj.SetActive(false);
 		if (!string.IsNullOrEmpty(this.monster.MonsterPath))
 		{
-			RectTransform rectTransform = Resources.Load<RectTransform>(this.monster.MonsterPath);
-			RectTransform rectTransform2 = UnityEngine.Object.Instantiate<RectTransform>(rectTransform);
-			rectTransform2.SetParent(this.info_myMonster, false);
-			if (rectTransform2.GetComponent<Image>())
+			RectTransform prefab = Resources.Load<RectTransform>(this.monster.MonsterPath);
+			RectTransform monsterRect = UnityEngine.Object.Instantiate<RectTransform>(prefab);
+			monsterRect.SetParent(this.info_myMonster, false);
+			if (monsterRect.GetComponent<Image>())
 			{
-				rectTransform2.GetComponent<Image>().SetNativeSize();
+				monsterRect.GetComponent<Image>().SetNativeSize();
 			}
-			this.myMonster = rectTransform2.gameObject;
+			this.myMonster = monsterRect.gameObject;
 		}
 		this.UpdateMonsterInfo();
 		this.UpdateMonsterStat();
@@ -146,8 +146,7 @@ public class MonsterInfo : MonoBehaviour
 	{
 		SoundManager.Instance.PlayCloseButtonSound();
 		this.OnClose();
-		GameObject gameObject = this.myMonster;
-		UnityEngine.Object.Destroy(gameObject);
+		UnityEngine.Object.Destroy(this.myMonster);
 		this.myMonster = null;
 		this.dimBackground.SetActive(false);
 		this.infoObj.SetActive(false);
@@ -238,10 +237,10 @@ public class MonsterInfo : MonoBehaviour
 			this.itemList = this.scrollRectManager.GetItemList();
 			for (int i = 0; i < this.itemList.Count; i++)
 			{
-				ItemContainer temp = null;
+				ItemContainer container = null;
 				if (this.itemList[i].GetComponent<ItemContainer>())
 				{
-					temp = this.itemList[i].GetComponent<ItemContainer>();
+					container = this.itemList[i].GetComponent<ItemContainer>();
 				}
 				else
 				{
@@ -249,25 +248,25 @@ public class MonsterInfo : MonoBehaviour
 				}
 				if (i == 0)
 				{
-					temp.InitNone();
-					Button component = temp.GetComponent<Button>();
-					if (temp.GetComponent<Button>())
+					container.InitNone();
+					Button button = container.GetComponent<Button>();
+					if (container.GetComponent<Button>())
 					{
-						component.onClick.AddListener(delegate()
+						button.onClick.AddListener(delegate()
 						{
-							this.SelectItem(temp);
+							this.SelectItem(container);
 						});
 					}
 				}
 				else
 				{
-					temp.InitItem(this.artifactList[i - 1].itemType, this.artifactList[i - 1].amount);
-					Button element = temp.GetComponent<Button>();
-					if (temp.GetComponent<Button>())
+					container.InitItem(this.artifactList[i - 1].itemType, this.artifactList[i - 1].amount);
+					Button button = container.GetComponent<Button>();
+					if (container.GetComponent<Button>())
 					{
-						element.onClick.AddListener(delegate()
+						button.onClick.AddListener(delegate()
 						{
-							this.SelectItem(temp);
+							this.SelectItem(container);
 						});
 					}
 				}
@@ -371,7 +370,7 @@ public class MonsterInfo : MonoBehaviour
 
 	private void HandleBackButton()
 	{
-		if (TutorialManager.TutorialProgress != -1)
+		if (TutorialManager.TutorialProgress != (int)TutorialState.TUTORIAL_DONE)
 		{
 			return;
 		}

@@ -260,10 +260,10 @@ public class MainMonScene : MonoBehaviour
     {
         activeMons = MonsterManager.Instance.GetActiveMonsters();
 
-        monObjs = new GameObject[3];
+        monObjs = new GameObject[MonsterManager.ACTIVE_MONSTER_COUNT];
 
         // bind monster to slot
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < MonsterManager.ACTIVE_MONSTER_COUNT; i++)
         {
             monObjs[i] = activeMonPanel.AddToSlot(activeMons[i], i);
         }
@@ -487,7 +487,7 @@ public class MainMonScene : MonoBehaviour
 
     void PlayFeedFoodEffect()
     {
-        GameObject currFood = GameObject.Instantiate(foodIconTemplate) as GameObject ;
+        GameObject currFood = GameObject.Instantiate(foodIconTemplate);
         currFood.transform.SetParent(FeedEffectContainer, false);
 
         PlayFloatImage(currFood);
@@ -516,7 +516,7 @@ public class MainMonScene : MonoBehaviour
 
     void HandleBackButton()
     {
-        if (TutorialManager.TutorialProgress != -1)
+        if (TutorialManager.TutorialProgress != (int)TutorialState.TUTORIAL_DONE)
         {
             return;
         }

@@ -106,16 +106,16 @@ public class Monster
         	if (this.monsterType != null) {
                 currentUpdateTime = ServerTimeCache.UtcNow;
             	float idleSeconds = (float)(currentUpdateTime - this.lastUpdateTime).TotalSeconds;
-            	float hungerDegenTimeDeltaTime = idleSeconds / GameConfig.instance.hungerDegenTime;
+            	float hungerLost = idleSeconds / GameConfig.instance.hungerDegenTime;
             
-            	if (hungerDegenTimeDeltaTime > this.hunger)
+            	if (hungerLost > this.hunger)
             	{
 	                idleSeconds = this.hunger * GameConfig.instance.hungerDegenTime;
 	                currentHunger = 0;
             	}
             	else
             	{
-                	currentHunger = this.hunger - hungerDegenTimeDeltaTime;
+                	currentHunger = this.hunger - hungerLost;
             	}
             
            	 	currentLevel = level;
@@ -219,7 +219,7 @@ public class Monster
 
     public int MaxHunger { get { return this.monsterType != null ? this.monsterType.hunger : 0; } }
 
-    public int Hp { get { return monsterType != null ? (int)(monsterType.hp + (monsterType.hpPotential * ((float)(Level - monsterType.startingLevel)))) : 0; } }
+    public int Hp { get { return monsterType != null ? (int)(monsterType.hp + (monsterType.hpPotential * (Level - monsterType.startingLevel))) : 0; } }
 
     public float Attack { get { return monsterType != null ? monsterType.attack + (monsterType.attackPotential * (Level - monsterType.startingLevel)) : 0; } }
 
