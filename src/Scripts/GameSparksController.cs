@@ -913,24 +913,24 @@ public class GameSparksController : MonoBehaviour
             else
             {
                 Debug.Log("Get Message Request success!");
-                List<GSData> obj = response.BaseData.GetGSDataList("messageList");
-                if(obj.Count != 0)
+                List<GSData> messages = response.BaseData.GetGSDataList("messageList");
+                if(messages.Count != 0)
                 {
-                    for(int i=0; i < obj.Count; i ++)
+                    for(int i=0; i < messages.Count; i ++)
                     {
-                        GSData dataList = obj[i].GetGSData("data");
-                        if (Enum.IsDefined(typeof(MessageDetails.MessageType), dataList.GetString("messageType")))
+                        GSData messageData = messages[i].GetGSData("data");
+                        if (Enum.IsDefined(typeof(MessageDetails.MessageType), messageData.GetString("messageType")))
                         {
-                            MessageDetails temp = new MessageDetails();
-                            temp.messageType = (MessageDetails.MessageType)Enum.Parse(typeof(MessageDetails.MessageType), dataList.GetString("messageType"));
-                            temp.message = dataList.GetString("message");
-                            temp.senderID = dataList.GetString("senderId");
-                            temp.friendRequestID = dataList.GetString("friendRequestId");
-                            temp.messageID = obj[i].GetString("messageId");
+                            MessageDetails msg = new MessageDetails();
+                            msg.messageType = (MessageDetails.MessageType)Enum.Parse(typeof(MessageDetails.MessageType), messageData.GetString("messageType"));
+                            msg.message = messageData.GetString("message");
+                            msg.senderID = messageData.GetString("senderId");
+                            msg.friendRequestID = messageData.GetString("friendRequestId");
+                            msg.messageID = messages[i].GetString("messageId");
 
-                            temp.mailCreatedTime = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc).AddMilliseconds(dataList.GetLong("timeCreated").Value);
-                            temp.mailExpiryTime = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc).AddMilliseconds(dataList.GetLong("timeExpired").Value);
-                            messageList.Add(temp);
+                            msg.mailCreatedTime = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc).AddMilliseconds(messageData.GetLong("timeCreated").Value);
+                            msg.mailExpiryTime = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc).AddMilliseconds(messageData.GetLong("timeExpired").Value);
+                            messageList.Add(msg);
                         }
                     }
                     onComplete(true, messageList);
@@ -953,23 +953,23 @@ public class GameSparksController : MonoBehaviour
             else
             {
                 Debug.Log("Get Message Request success!");
-                List<GSData> obj = response.BaseData.GetGSDataList("messageList");
-                if(obj.Count != 0)
+                List<GSData> messages = response.BaseData.GetGSDataList("messageList");
+                if(messages.Count != 0)
                 {
-                    for(int i=0; i < obj.Count; i ++)
+                    for(int i=0; i < messages.Count; i ++)
                     {
-                        GSData dataList = obj[i].GetGSData("data");
-                        if (Enum.IsDefined(typeof(MessageDetails.MessageType), dataList.GetString("messageType")))
+                        GSData messageData = messages[i].GetGSData("data");
+                        if (Enum.IsDefined(typeof(MessageDetails.MessageType), messageData.GetString("messageType")))
                         {
-                            MessageDetails temp = new MessageDetails();
-                            temp.messageType = (MessageDetails.MessageType)Enum.Parse(typeof(MessageDetails.MessageType), dataList.GetString("messageType"));
-                            temp.message = dataList.GetString("message");
-                            temp.senderID = dataList.GetString("senderId");
-                            temp.friendRequestID = dataList.GetString("friendRequestId");
-                            temp.messageID = obj[i].GetString("messageId");
-                            if(temp.messageType == MessageDetails.MessageType.friendRequest)
+                            MessageDetails msg = new MessageDetails();
+                            msg.messageType = (MessageDetails.MessageType)Enum.Parse(typeof(MessageDetails.MessageType), messageData.GetString("messageType"));
+                            msg.message = messageData.GetString("message");
+                            msg.senderID = messageData.GetString("senderId");
+                            msg.friendRequestID = messageData.GetString("friendRequestId");
+                            msg.messageID = messages[i].GetString("messageId");
+                            if(msg.messageType == MessageDetails.MessageType.friendRequest)
                             {
-                                friendRequestMsgList.Add(temp);
+                                friendRequestMsgList.Add(msg);
                             }                            
                         }
                     }
