@@ -94,8 +94,8 @@ public class GameSparksManager : MonoBehaviour {
         return myFBPic;
     }
 
-    public void GetFBPicture(string gsID, Action<Sprite> callback) {
-        StartCoroutine(gameSparksController.GetMyPicture(gsID, (_FBPic) => {
+    public void GetFBPicture(string fbID, Action<Sprite> callback) {
+        StartCoroutine(gameSparksController.GetMyPicture(fbID, (_FBPic) => {
             Sprite FBSprite = Sprite.Create(_FBPic, new Rect(0, 0, _FBPic.width, _FBPic.height), new Vector2(0.5f, 0.5f));
             callback(FBSprite);
         }));
@@ -737,8 +737,8 @@ public class GameSparksManager : MonoBehaviour {
         });
     }
 
-    public void RemoveFriend(string requestID, Action onComplete = null) {
-        gameSparksController.RemoveFriend(requestID, _success => {
+    public void RemoveFriend(string playerGSID, Action onComplete = null) {
+        gameSparksController.RemoveFriend(playerGSID, _success => {
             if (_success) {
                 if (onComplete != null) {
                     onComplete();
