@@ -138,8 +138,8 @@ public class FriendListController : MonoBehaviour
     {
         friendListView.ClearList();
         GameSparksManager.Instance.ShowLoadingScreen(true);
-        List<string> shortCode = new List<string>() { "giftedList" };
-        GameSparksManager.Instance.LoadData(shortCode, (Dictionary<string, object> giftedListResult) =>
+        List<string> pathStringList = new List<string>() { "giftedList" };
+        GameSparksManager.Instance.LoadData(pathStringList, (Dictionary<string, object> giftedListResult) =>
         {
             List<object> values = new List<object>();
             foreach (var p in giftedListResult)
@@ -159,12 +159,12 @@ public class FriendListController : MonoBehaviour
         if(friendlist.Count != 0)
         {
             friendListView.emptyFriendsLabel.gameObject.SetActive(false);
-            List<string> shortcodes = new List<string>();
+            List<string> playerIDList = new List<string>();
             for (int i = 0; i < friendlist.Count; i++)
             {
-                shortcodes.Add(friendlist[i].playerGameSparkID);
+                playerIDList.Add(friendlist[i].playerGameSparkID);
             }
-            GameSparksManager.Instance.GetFixedFriendData(shortcodes, (List<Dictionary<string, object>> result) =>
+            GameSparksManager.Instance.GetFixedFriendData(playerIDList, (List<Dictionary<string, object>> result) =>
             {
                 StartCoroutine(OnGetFriendData(friendlist, result, () =>
                 {
@@ -251,8 +251,8 @@ public class FriendListController : MonoBehaviour
     {
         friendListView.ClearList();
         GameSparksManager.Instance.ShowLoadingScreen(true);
-        List<string> shortCode = new List<string>() { "pendingFriendRequest"};
-        GameSparksManager.Instance.LoadData(shortCode, (Dictionary<string, object> result) =>
+        List<string> pathStringList = new List<string>() { "pendingFriendRequest"};
+        GameSparksManager.Instance.LoadData(pathStringList, (Dictionary<string, object> result) =>
         {
             List<object> values = new List<object>();
             foreach (var p in result)
@@ -275,12 +275,12 @@ public class FriendListController : MonoBehaviour
         {
             friendListView.emptyFriendsLabel.gameObject.SetActive(false);
             
-            List<string> shortcodes = new List<string>();
+            List<string> playerIDList = new List<string>();
             for (int i = 0; i < fbFriendList.Count; i++)
             {
-                shortcodes.Add(fbFriendList[i].playerGameSparkID);
+                playerIDList.Add(fbFriendList[i].playerGameSparkID);
             }
-            GameSparksManager.Instance.GetFixedFriendData(shortcodes, (List<Dictionary<string, object>> result) =>
+            GameSparksManager.Instance.GetFixedFriendData(playerIDList, (List<Dictionary<string, object>> result) =>
             {
                 OnGetFBFriendData(fbFriendList, result, () =>
                 {
@@ -330,8 +330,8 @@ public class FriendListController : MonoBehaviour
         {
             currentFriendListID.Add(friend.playerGameSparkID);
         }
-        List<string> shortCode = new List<string>() { "pendingFriendRequest" };
-        GameSparksManager.Instance.LoadData(shortCode, (Dictionary<string, object> result) =>
+        List<string> pathStringList = new List<string>() { "pendingFriendRequest" };
+        GameSparksManager.Instance.LoadData(pathStringList, (Dictionary<string, object> result) =>
         {
             List<object> values = new List<object>();
             foreach (var p in result)
