@@ -76,11 +76,9 @@ public class MailboxView : MonoBehaviour {
 			msgBox.messageText.text = finalMsgText;
 			msgBox.AcceptFriendRequest (() => 
 			{
-				int currentfriendCount = 0;
 				GameSparksManager.Instance.CheckGSFriendListFull(GameSparksManager.Instance.currentPlayerData.playerGameSparkID, (int friendCount)=>{
-					currentfriendCount = friendCount;
-					Debug.Log("1) Current friend count : "+currentfriendCount);
-					if (currentfriendCount >= GameSparksManager.Instance.MaxFriendListCount)
+					Debug.Log("1) Current friend count : "+friendCount);
+					if (friendCount >= GameSparksManager.Instance.MaxFriendListCount)
 					{
 						MessageDialog.ShowMessage("Your friendslist is full!",null);
 					}
@@ -106,9 +104,9 @@ public class MailboxView : MonoBehaviour {
 							{
 								GameSparksManager.Instance.AcceptFriendRequest(msgBox.RequestID, ()=>{													
 									GameSparksManager.Instance.DismissMessageRequest(msgBox.MessageID, ()=>{	
-										Debug.Log("2) Current friend count : "+currentfriendCount);
+										Debug.Log("2) Current friend count : "+friendCount);
 										MessageDialog.ShowMessage("<color=purple>"+playerName+"</color>" + " is now your friend! \n Friends: " 
-										                          + (currentfriendCount + 1) + "/" + GameSparksManager.Instance.MaxFriendListCount,
+										                          + (friendCount + 1) + "/" + GameSparksManager.Instance.MaxFriendListCount,
 											()=>{
 												ClearMailContainer();
 												EnableScrollRect(true);

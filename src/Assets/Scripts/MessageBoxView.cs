@@ -81,8 +81,7 @@ public class MessageBoxView : MonoBehaviour {
 			mailExpiryText = string.Format("{0} Mins remaining", mailExpiryDuration.Minutes);
 		}
 		
-		string displayText = string.Format("{0} ({1})", mailCurrent, mailExpiryText);
-		return displayText;
+		return string.Format("{0} ({1})", mailCurrent, mailExpiryText);
 	}
 
 	#region Properties

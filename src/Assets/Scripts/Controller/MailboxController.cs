@@ -32,11 +32,8 @@ public class MailboxController : MonoBehaviour {
         {
             if (messageList.Count != 0)
             {
-                List<string> IDs = new List<string>();
                 for (int i = 0; i < messageList.Count; i++)
                 {
-                    IDs.Add(messageList[i].messageID);
-
                     if (!GameSparksManager.Instance.GetLocalStringArray("MsgIDList").Contains(messageList[i].messageID))
                     {
                         mailboxView.SetNewNotification(true);

@@ -213,9 +213,7 @@ public class FriendListController : MonoBehaviour
                         isLoading = true;
                         GameSparksManager.Instance.GetFBPicture(friend.playerExternal_id, fbPic =>
                         {
-                            Sprite avatarSprite = fbPic;
-
-                            friendListView.ShowFriends(friend,playerName, gender, userLevel,mainMon, avatarSprite, foodCount,i+1);
+                            friendListView.ShowFriends(friend,playerName, gender, userLevel,mainMon, fbPic, foodCount,i+1);
                             i++;
                             isLoading = false;
                         });
@@ -413,9 +411,7 @@ public class FriendListController : MonoBehaviour
                         {
                             GameSparksManager.Instance.GetFBPicture(fbIDResult, fbPic =>
                             {
-                                Sprite avatarSprite = fbPic;
-
-                                friendListView.ShowRandomPlayer(randomPlayerID, playerName, gender, userLevel,  avatarSprite, foodCount, i + 1);
+                                friendListView.ShowRandomPlayer(randomPlayerID, playerName, gender, userLevel,  fbPic, foodCount, i + 1);
                                 i++;
                                 isLoading = false;
                             });

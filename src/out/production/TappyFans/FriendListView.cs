@@ -200,11 +200,9 @@ public class FriendListView : MonoBehaviour
             friendInfo.InviteFriend(() =>
             {
                 //check player friend list is full or not
-                int currentfriendCount = 0;
                 GameSparksManager.Instance.CheckGSFriendListFull(GameSparksManager.Instance.currentPlayerData.playerGameSparkID, (int friendCount) =>
                 {
-                    currentfriendCount = friendCount;
-                    if (currentfriendCount >= GameSparksManager.Instance.MaxFriendListCount)
+                    if (friendCount >= GameSparksManager.Instance.MaxFriendListCount)
                     {
                         MessageDialog.ShowMessage("Your friendslist is full!");
                         return;
@@ -267,11 +265,9 @@ public class FriendListView : MonoBehaviour
             friendInfo.InviteFriend(() =>
             {
                 //check player friend list is full or not
-                int currentfriendCount = 0;
                 GameSparksManager.Instance.CheckGSFriendListFull(GameSparksManager.Instance.currentPlayerData.playerGameSparkID, (int friendCount) =>
                 {
-                    currentfriendCount = friendCount;
-                    if (currentfriendCount >= GameSparksManager.Instance.MaxFriendListCount)
+                    if (friendCount >= GameSparksManager.Instance.MaxFriendListCount)
                     {
                         MessageDialog.ShowMessage("Your friendslist is full!");
                         return;
