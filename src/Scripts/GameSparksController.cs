@@ -147,8 +147,7 @@ public class GameSparksController : MonoBehaviour
     public List<string> GetLocalStringArray(string key)
     {
         string[] array = PlayerPrefsX.GetStringArray(key);
-        List<string> list = new List<string>(array);
-        return list;
+        return new List<string>(array);
     }
     bool ValidateEmail(string emailaddress)
     {
