@@ -290,7 +290,7 @@ public static class PlayerPrefsManager
         int result = 1;
         if (gameDataDict.ContainsKey(KEY_NEXTMONNUM))
         {
-            result = int.Parse(gameDataDict[KEY_NEXTMONNUM].ToString());
+            result = int.Parse(gameDataDict[KEY_NEXTMONNUM]);
         }
         GameDataDictChecking(KEY_NEXTMONNUM, (result + 1).ToString());
         return result;

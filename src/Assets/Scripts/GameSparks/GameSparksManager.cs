@@ -19,7 +19,7 @@ public class GameSparksManager : MonoBehaviour {
     public static GameSparksManager Instance {
         get {
             if (instance == null) {
-                GameObject t_obj = Instantiate(Resources.Load<GameObject>(gameSparksPath)) as GameObject;
+                GameObject t_obj = Instantiate(Resources.Load<GameObject>(gameSparksPath));
                 t_obj.name = "~GameSparksObj";
                 instance = t_obj.GetComponent<GameSparksManager>();
                 if (t_obj.GetComponent<GameSparksController>()) {
