@@ -139,7 +139,7 @@ public class FirstTime : MonoBehaviour {
 	}
 
 	void NextTutorial () {
-		DungeonManager.SetCurrentDungeon ("dg_tutorial");
+		DungeonManager.SetCurrentDungeon (TutorialManager.DUNGEON_ID);
 		Application.LoadLevel ("MainMonSceneTutorial");
 	}
 

@@ -39,7 +39,7 @@ public class TitleScene : MonoBehaviour {
 	public void ButtonClick_Start () {
 		SoundManager.Instance.PlayStartGameButtonSound();
 		loadingPage.SetActive(true);
-		if (TutorialManager.TutorialProgress == -1) {
+		if (TutorialManager.TutorialProgress == (int)TutorialState.TUTORIAL_DONE) {
 			Invoke("LoadScene", 0.7f);
 		} else {
 			Application.LoadLevelAsync("FirstTime");
@@ -70,7 +70,7 @@ public class TitleScene : MonoBehaviour {
 	}
 
 	private void CheckTutorial () {
-		if (TutorialManager.TutorialProgress != -1) {
+		if (TutorialManager.TutorialProgress != (int)TutorialState.TUTORIAL_DONE) {
 			PlayerPrefs.DeleteAll (); // clear all data
 			TutorialManager.TutorialProgress = 0;
 		}
