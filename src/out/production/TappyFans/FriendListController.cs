@@ -138,8 +138,8 @@ public class FriendListController : MonoBehaviour
     {
         friendListView.ClearList();
         GameSparksManager.Instance.ShowLoadingScreen(true);
-        List<string> shortCode = new List<string>() { "giftedList" };
-        GameSparksManager.Instance.LoadData(shortCode, (Dictionary<string, object> giftedListResult) =>
+        List<string> pathStringList = new List<string>() { "giftedList" };
+        GameSparksManager.Instance.LoadData(pathStringList, (Dictionary<string, object> giftedListResult) =>
         {
             List<object> values = new List<object>();
             foreach (var p in giftedListResult)
@@ -159,12 +159,12 @@ public class FriendListController : MonoBehaviour
         if(friendlist.Count != 0)
         {
             friendListView.emptyFriendsLabel.gameObject.SetActive(false);
-            List<string> shortcodes = new List<string>();
+            List<string> playerIDList = new List<string>();
             for (int i = 0; i < friendlist.Count; i++)
             {
-                shortcodes.Add(friendlist[i].playerGameSparkID);
+                playerIDList.Add(friendlist[i].playerGameSparkID);
             }
-            GameSparksManager.Instance.GetFixedFriendData(shortcodes, (List<Dictionary<string, object>> result) =>
+            GameSparksManager.Instance.GetFixedFriendData(playerIDList, (List<Dictionary<string, object>> result) =>
             {
                 StartCoroutine(OnGetFriendData(friendlist, result, () =>
                 {
@@ -213,9 +213,7 @@ public class FriendListController : MonoBehaviour
                         isLoading = true;
                         GameSparksManager.Instance.GetFBPicture(friend.playerExternal_id, fbPic =>
                         {
-                            Sprite avatarSprite = fbPic;
-
-                            friendListView.ShowFriends(friend,playerName, gender, userLevel,mainMon, avatarSprite, foodCount,i+1);
+                            friendListView.ShowFriends(friend,playerName, gender, userLevel,mainMon, fbPic, foodCount,i+1);
                             i++;
                             isLoading = false;
                         });
@@ -251,8 +249,8 @@ public class FriendListController : MonoBehaviour
     {
         friendListView.ClearList();
         GameSparksManager.Instance.ShowLoadingScreen(true);
-        List<string> shortCode = new List<string>() { "pendingFriendRequest"};
-        GameSparksManager.Instance.LoadData(shortCode, (Dictionary<string, object> result) =>
+        List<string> pathStringList = new List<string>() { "pendingFriendRequest"};
+        GameSparksManager.Instance.LoadData(pathStringList, (Dictionary<string, object> result) =>
         {
             List<object> values = new List<object>();
             foreach (var p in result)
@@ -275,12 +273,12 @@ public class FriendListController : MonoBehaviour
         {
             friendListView.emptyFriendsLabel.gameObject.SetActive(false);
             
-            List<string> shortcodes = new List<string>();
+            List<string> playerIDList = new List<string>();
             for (int i = 0; i < fbFriendList.Count; i++)
             {
-                shortcodes.Add(fbFriendList[i].playerGameSparkID);
+                playerIDList.Add(fbFriendList[i].playerGameSparkID);
             }
-            GameSparksManager.Instance.GetFixedFriendData(shortcodes, (List<Dictionary<string, object>> result) =>
+            GameSparksManager.Instance.GetFixedFriendData(playerIDList, (List<Dictionary<string, object>> result) =>
             {
                 OnGetFBFriendData(fbFriendList, result, () =>
                 {
@@ -330,8 +328,8 @@ public class FriendListController : MonoBehaviour
         {
             currentFriendListID.Add(friend.playerGameSparkID);
         }
-        List<string> shortCode = new List<string>() { "pendingFriendRequest" };
-        GameSparksManager.Instance.LoadData(shortCode, (Dictionary<string, object> result) =>
+        List<string> pathStringList = new List<string>() { "pendingFriendRequest" };
+        GameSparksManager.Instance.LoadData(pathStringList, (Dictionary<string, object> result) =>
         {
             List<object> values = new List<object>();
             foreach (var p in result)
@@ -413,9 +411,7 @@ public class FriendListController : MonoBehaviour
                         {
                             GameSparksManager.Instance.GetFBPicture(fbIDResult, fbPic =>
                             {
-                                Sprite avatarSprite = fbPic;
-
-                                friendListView.ShowRandomPlayer(randomPlayerID, playerName, gender, userLevel,  avatarSprite, foodCount, i + 1);
+                                friendListView.ShowRandomPlayer(randomPlayerID, playerName, gender, userLevel,  fbPic, foodCount, i + 1);
                                 i++;
                                 isLoading = false;
                             });
