@@ -2,7 +2,7 @@
 /// Steps of the tutorial, in the order they are played.
 /// TutorialManager.TutorialProgress holds one of these values as an int and every
 /// tutorial script moves on with TutorialProgress++, so the values must follow the
-/// step order exactly. TitleScene and some scenes test "tutorial done" as -1.
+/// step order exactly.
 /// </summary>
 public enum TutorialState
 {
