@@ -82,7 +82,7 @@ public class TutorialMonsterInventory : MonoBehaviour
 			goPartyTutorial_Release.gameObject.SetActive(false);
 		}
 
-		if (MonsterManager.Instance.GetActiveMonsters()[0] == monsterInventoryManager.GetContainerByNumber(1).GetComponent<MonsterContainer>().GetMonsterType())
+		if (MonsterManager.Instance.GetActiveMonsters()[0] == monsterInventoryManager.GetContainerByNumber(1).GetComponent<MonsterContainer>().GetMonster())
 		{
 			NextProgress();
 		}

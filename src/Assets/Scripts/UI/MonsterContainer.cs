@@ -40,7 +40,7 @@ public class MonsterContainer : MonoBehaviour, IDragHandler, IEndDragHandler, IB
         }
     }
 
-    public Monster GetMonsterType()
+    public Monster GetMonster()
     {
         return monster;
     }

@@ -157,7 +157,7 @@ public class MonsterInventoryManager : MonoBehaviour
 			container.LeaveParty();
 			foreach (MonsterPartyView partyView in this.partyList)
 			{
-				if (container.GetMonsterType() == partyView.GetMonsterType())
+				if (container.GetMonster() == partyView.GetMonster())
 				{
 					container.JoinParty();
 				}

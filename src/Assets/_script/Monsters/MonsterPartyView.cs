@@ -43,7 +43,7 @@ public class MonsterPartyView : MonoBehaviour
 		}
 	}
 
-	public Monster GetMonsterType()
+	public Monster GetMonster()
 	{
 		return this.monster;
 	}
